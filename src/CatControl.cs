@@ -213,7 +213,7 @@ public class CatControl : MonoBehaviour {
 			if(!ob.canJumpAnimal){
 				return false;
 			}
-			if(ob.type==ObstacleType.animal){
+			if(ob.type==ObstacleType.Animal){
 				if(ob.canJump==Vector2.one){
 					if(!ob.isTurn){
 						if(CatInfoMgr.Me.CatchNum<=0){

@@ -94,10 +94,10 @@ public class CatInfoMgr
 	/// </summary>
 	public void ClearInvincible ()
 	{
-		for (int i = 0, ct = CatControl.Me.smrs.Length; i < ct; i ++) {
-			CatControl.Me.smrs[i].material.color = Color.white;
+		for (int i = 0, ct = CatControl.Instance.skinnedRenderers.Length; i < ct; i ++) {
+			CatControl.Instance.skinnedRenderers[i].material.color = Color.white;
 		}
-		CatControl.Me.transform.localScale = Vector3.one;
+		CatControl.Instance.transform.localScale = Vector3.one;
 		flagInvincible = false;
 	}
 
@@ -136,7 +136,7 @@ public class CatInfoMgr
 		flagInvincible = true;
 		invincibleTime = 0;
 		invincibleSumTime = inTime;
-		int ct = CatControl.Me.smrs.Length;
+		int ct = CatControl.Instance.skinnedRenderers.Length;
 		int wc = 0, nwc = 0;
 		while (invincibleTime < invincibleSumTime) {
 			invincibleTime += Time.deltaTime;
@@ -148,18 +148,18 @@ public class CatInfoMgr
 				wc = 0;
 			}
 			for (int i = 0; i < ct; i ++) {
-				CatControl.Me.smrs[i].material.color = colorCircle[nwc];
+				CatControl.Instance.skinnedRenderers[i].material.color = colorCircle[nwc];
 			}
 			// Scale pulses between 1.0 and 1.1: wc 0 gives 1 + 0.5 * 0.2 = 1.1, and wc 6 gives
 			// 1.0.
 			float s = 1 + Mathf.Abs(wc * 1.0f / 12 - 0.5f) * 0.2f;
-			CatControl.Me.transform.localScale = new Vector3(s, s, s);
+			CatControl.Instance.transform.localScale = new Vector3(s, s, s);
 			yield return null;
 		}
 		for (int i = 0; i < ct; i ++) {
-			CatControl.Me.smrs[i].material.color = Color.white;
+			CatControl.Instance.skinnedRenderers[i].material.color = Color.white;
 		}
-		CatControl.Me.transform.localScale = Vector3.one;
+		CatControl.Instance.transform.localScale = Vector3.one;
 		flagInvincible = false;
 	}
 	private Color[] colorCircle = new Color[]{new Color(1f,0.5f,0.5f,1f),new Color(1,0.92f,0.5f,1),new Color(0.5f,1f,0.5f,1f),new Color(0.5f,0.5f,1f,1)};
@@ -178,47 +178,47 @@ public class CatInfoMgr
 		}
 		
 		//等待不在跳跃中
-		while (CatControl.Me.isJump || CatControl.Me.isTurn) {
+		while (CatControl.Instance.isJump || CatControl.Instance.isTurn) {
 			yield return null;
 		}
 		GameMgr.Me.cam.spdLine.Play ();
-		CatControl.Me.ani.SetInteger ("state", 1);
+		CatControl.Instance.animator.SetInteger ("state", 1);
 		MissionMgr.Me.itemUseCt[2]++;
 		flagFly = true;
-		if(CatControl.Me.animal!= null){
-			if(CatControl.Me.animal.name.Contains("Dog")){
-				CatControl.Me.Rocket.transform.localPosition = new Vector3(0,-0.65f,-0.7f);
+		if(CatControl.Instance.animal!= null){
+			if(CatControl.Instance.animal.name.Contains("Dog")){
+				CatControl.Instance.Rocket.transform.localPosition = new Vector3(0,-0.65f,-0.7f);
 			}else{
-				CatControl.Me.Rocket.transform.localPosition = new Vector3(0,0,0);
+				CatControl.Instance.Rocket.transform.localPosition = new Vector3(0,0,0);
 			}
 		}
 		
 		Vector2 time = new Vector2 (0, inTime);
-		startPosY = CatControl.Me.transform.localPosition.y;
+		startPosY = CatControl.Instance.transform.localPosition.y;
 		while (time.x < time.y && flagFly) {
 			time.x += Time.deltaTime;
 			float rate = time.x / time.y;
-			float yFix = CatControl.Me.flyCurve.Evaluate (rate);
-			Vector3 p = CatControl.Me.transform.localPosition;
+			float yFix = CatControl.Instance.flyCurve.Evaluate (rate);
+			Vector3 p = CatControl.Instance.transform.localPosition;
 			// flyCurve is sampled at 0..1 over the flight, and its output is multiplied by 5 world
 			// units above the height at takeoff.
 			p.y = startPosY + yFix * 5;
-			CatControl.Me.transform.localPosition = p;
+			CatControl.Instance.transform.localPosition = p;
 			yield return null;
 		}
 
 		// Waits for any turn to end before snapping back to the takeoff height.
-		while (CatControl.Me.isTurn) {
+		while (CatControl.Instance.isTurn) {
 			yield return null;
 		}
 
-		Vector3 nowP = CatControl.Me.transform.localPosition;
+		Vector3 nowP = CatControl.Instance.transform.localPosition;
 		nowP.y = startPosY;
-		CatControl.Me.transform.localPosition = nowP;
+		CatControl.Instance.transform.localPosition = nowP;
 		flagFly = false;
 
-		CatControl.Me.Rocket.SetActive (false);
-		CatControl.Me.ani.SetInteger ("state", 0);
+		CatControl.Instance.Rocket.SetActive (false);
+		CatControl.Instance.animator.SetInteger ("state", 0);
 		GameMgr.Me.cam.spdLine.Stop ();
 	}
 	#endregion
@@ -356,11 +356,11 @@ public class CatInfoMgr
 			if (collisionNum > 0) {
 				PageInGame.Me.SetBlood (collisionNum,collisionNumSum);
 			} else if (collisionNum == 0) {
-				CatControl.Me.StartCoroutine (CatControl.Me.RemoveAnimal ());
+				CatControl.Instance.StartCoroutine (CatControl.Instance.RemoveAnimal ());
 			} else {
 				Debug.Log ("<b><color=brown>Game Over!</color></b>");
 				isOver = true;
-				CatControl.Me.CatTumble ();
+				CatControl.Instance.CatTumble ();
 				RunPlane.Me.ChangeSpeed (0, speed, 0);
 				SoundMgr.Me.PlayCatCry ();
 			}
@@ -368,7 +368,7 @@ public class CatInfoMgr
 		
 		//障碍物自动就反弹
 		Transform tr = o.transform;
-		Transform catTr = CatControl.Me.transform;
+		Transform catTr = CatControl.Instance.transform;
 		Rigidbody rigid = o.GetComponent<Rigidbody> ();
 		// Knocked obstacles fly away from the cat's side; inside the ±0.5 band the side is picked
 		// at random.
@@ -430,7 +430,7 @@ public class CatInfoMgr
 	/// 碰撞加速
 	/// </summary>
 	/// <param name="o">加速道具.</param>
-	public void SpeedUp (Obstacle o)
+	public void SpeedUp (Obstacle o = null)
 	{
 		// A null obstacle is the item-triggered boost, which lasts sprintTime hundredths of a
 		// second; a track pickup always lasts 2 seconds.
@@ -471,7 +471,7 @@ public class CatInfoMgr
 		}
 		//读取上一次使用的排行榜名
 		rankingName = PlayerPrefs.GetString ("RankName");
-		CatControl.Me.clickMode = PlayerPrefs.GetInt ("ClickMode") == 1;
+		CatControl.Instance.clickMode = PlayerPrefs.GetInt ("ClickMode") == 1;
 		ObstacleInfo info = DBMgr.Me.obstacleInfoDic ["Cat"];
 		// Database speeds are stored in hundredths, e.g. 900 gives 9.
 		speed = info.speed * 0.01f;

@@ -92,5 +92,11 @@ public class ConfigMgr
 	public const float ufoDuration = 15;
 	// 无尽模式为 0 ,目标模式为 1 
 	public const int modeType = 0;
+	// 排行榜地址
+	public static string rankUrl = "http://203.0.113.10/CatRunRanking.php";
+	// 火箭模式排行榜地址
+	public static string bombRankUrl = "http://203.0.113.10/CatRunBombRanking.php";
+	// 网络时间地址
+	public static string timeUrl = "http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=1";
 
 }

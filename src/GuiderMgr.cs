@@ -74,15 +74,15 @@ public class GuiderMgr : MonoBehaviour
 			{
 				// Waits frame by frame until a jumpable animal has been assigned; any other value
 				// is discarded and waiting continues.
-				if (null != animal && Obstacle.OBSTACLE_TYPE.Animal == animal.type && animal.canJumpAnimal)
+				if (null != animal && ObstacleType.Animal == animal.type && animal.canJumpAnimal)
 					break;
 				animal = null;
 				yield return null;
 			}
 			// The jump is triggered before the hand animates, so the animation only illustrates an
 			// action already taken.
-			CatControl.Me.IsJump(animal.GetComponent<Rigidbody>());
-			if (CatControl.Me.clickMode)
+			CatControl.Instance.IsJump(animal.GetComponent<Rigidbody>());
+			if (CatControl.Instance.clickMode)
 			{
 				arrow.gameObject.SetActive(false);
 				myTrans.localPosition = new Vector3(margin, 0, 2);
@@ -120,7 +120,7 @@ public class GuiderMgr : MonoBehaviour
 		
 		else
 		{
-			if (CatControl.Me.clickMode)
+			if (CatControl.Instance.clickMode)
 			{
 				arrow.gameObject.SetActive(false);
 				myTrans.localPosition = new Vector3(margin, 0, 2);
@@ -167,7 +167,7 @@ public class GuiderMgr : MonoBehaviour
 			}
 			// The turn happens only after the hand animation has finished, in both click and swipe
 			// modes.
-			CatControl.Me.Turn(margin < 0);
+			CatControl.Instance.Turn(margin < 0);
 		}
 	}
 	

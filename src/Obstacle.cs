@@ -59,15 +59,15 @@ public class Obstacle : MonoBehaviour
     public void GachaByUfo(UfoControl who)
     {
         // An object the cat is jumping onto right now cannot be taken; the cat keeps its target.
-        if (CatControl.Me.canJumpObstacle == this)
+        if (CatControl.Instance.canJumpObstacle == this)
         {
-            if (CatControl.Me.isJump)
+            if (CatControl.Instance.isJump)
             {
                 return;
             }
             else
             {
-                CatControl.Me.canJumpObstacle = null;
+                CatControl.Instance.canJumpObstacle = null;
             }
         }        
         UfoOwner = who;
@@ -112,7 +112,7 @@ public class Obstacle : MonoBehaviour
         //被磁铁吸
 		if(type == ObstacleType.Gold && !CatInfoMgr.Me.IsOver)
 		{
-            Vector3 v = CatControl.Me.transform.position;
+            Vector3 v = CatControl.Instance.transform.position;
             v.y = 0;
             Vector3 d = myTrans.position - v;
             float m = Vector3.Magnitude(d);
@@ -170,7 +170,7 @@ public class Obstacle : MonoBehaviour
             }
         }
 
-        if (type != ObstacleType.WuZhangAi)
+        if (type != ObstacleType.Animal)
         {
             return;
         }
@@ -190,9 +190,9 @@ public class Obstacle : MonoBehaviour
         //已经错了
         if(isBack)
         {
-            if (CatControl.Me.canJumpObstacle == this)
+            if (CatControl.Instance.canJumpObstacle == this)
             {
-                CatControl.Me.canJumpObstacle = null;
+                CatControl.Instance.canJumpObstacle = null;
             }
             return;
         }
@@ -201,12 +201,12 @@ public class Obstacle : MonoBehaviour
         if (_name == "Niu")
         {
             //jump高度较高
-            isReady = runwayIndex == CatControl.Me.runwayIndex || runwayIndex + 1 == CatControl.Me.runwayIndex;
+            isReady = runwayIndex == CatControl.Instance.runwayIndex || runwayIndex + 1 == CatControl.Instance.runwayIndex;
         }
         else
         {
             //jump高度较低
-            isReady = runwayIndex == CatControl.Me.runwayIndex;
+            isReady = runwayIndex == CatControl.Instance.runwayIndex;
         }
 
         //可以跳
@@ -243,7 +243,7 @@ public class Obstacle : MonoBehaviour
 
 
             //在前面
-            if (myTrans.position.z > CatControl.Me.transform.position.z)
+            if (myTrans.position.z > CatControl.Instance.transform.position.z)
             {
                 if(!GuiderMgr.Me.animal)
                 {
@@ -251,9 +251,9 @@ public class Obstacle : MonoBehaviour
                 }
 
                 // The first object to claim the cat's target keeps it until it clears it itself.
-                if(!CatControl.Me.canJumpObstacle)
+                if(!CatControl.Instance.canJumpObstacle)
                 {
-                    CatControl.Me.canJumpObstacle = this;
+                    CatControl.Instance.canJumpObstacle = this;
                 }
             }
             else
@@ -264,9 +264,9 @@ public class Obstacle : MonoBehaviour
                     GuiderMgr.Me.animal = null;
                 }
 
-                if(CatControl.Me.canJumpObstacle == this)
+                if(CatControl.Instance.canJumpObstacle == this)
                 {
-                    CatControl.Me.canJumpObstacle = null;
+                    CatControl.Instance.canJumpObstacle = null;
                 }
             }
         }
@@ -283,9 +283,9 @@ public class Obstacle : MonoBehaviour
                 GuiderMgr.Me.animal = null;
             }
 
-            if(CatControl.Me.canJumpObstacle == this)
+            if(CatControl.Instance.canJumpObstacle == this)
             {
-                CatControl.Me.canJumpObstacle = null;
+                CatControl.Instance.canJumpObstacle = null;
             }
         }
     }
@@ -487,7 +487,7 @@ public class Obstacle : MonoBehaviour
         }
 
         Obstacle o = rigb.GetComponent<Obstacle>();
-        if (!o || o.type != ObstacleType.WuZhangAi)
+        if (!o || o.type != ObstacleType.Animal)
         {
             return;
         }

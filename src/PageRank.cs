@@ -45,7 +45,7 @@ public class PageRank : Page {
         form.AddField("Score", CatInfoMgr.Me.bestScore);
 
         UiMgr.Me.ShowWaiting();
-        StartCoroutine(GetRanking("http://203.0.113.10/CatRunRanking.php", form));
+        StartCoroutine(GetRanking(ConfigMgr.rankUrl, form));
     }
 
     void SendData2() {
@@ -55,7 +55,7 @@ public class PageRank : Page {
         form.AddField("Score", CatInfoMgr.Me.bombBestScore);
 
         UiMgr.Me.ShowWaiting();
-        StartCoroutine(GetRanking("http://203.0.113.10/CatRunBombRanking.php", form));
+        StartCoroutine(GetRanking(ConfigMgr.bombRankUrl, form));
     }
 
     /// <summary>

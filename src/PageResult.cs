@@ -106,6 +106,9 @@ public class PageResult : Page {
         IapAndroidAd.showAd(AdType.AD_TYPE_CP, -1, null);
         CloseMe();
         GameMgr.Me.Restart(false, false);
+        if (!PlayerPrefs.HasKey("FirstGameOver")) {
+            UiMgr.Me.ShowPage(PageTypes.UpgradeTutorial, PageShiftType.AddExclusive);
+        }
     }
 
     public void OpenGameCenter() {

@@ -32,7 +32,7 @@ public class PageSetup : Page
 		// The icon mirrors the sound manager's mute state when the page opens, so later toggles
 		// flip it instead of re-reading.
 		muteIcon.SetActive(SoundMgr.Me.IsMute());
-		if (CatControl.Me.clickMode) {
+		if (CatControl.Instance.clickMode) {
 			print("clickMode");
 			clickToggle.isOn = true;
 			moveToggle.isOn = false;
@@ -63,7 +63,7 @@ public class PageSetup : Page
 	{
 		// Saves the mode read from the click toggle, then swaps this page for the tutorial
 		// matching that mode.
-		CatControl.Me.SaveClickMode(clickToggle.isOn);
+		CatControl.Instance.SaveClickMode(clickToggle.isOn);
 		CloseMe();
 		UiMgr.Me.ShowPage(PageTypes.Tutorial,PageShiftType.AddExclusive);
 	}

@@ -156,7 +156,7 @@ public class PageSignIn : Page
 
 	static IEnumerator GetNetTime()
 	{
-		string timeURL = "http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=1";
+		string timeURL = ConfigMgr.timeUrl;
 		
 		WWW www = new WWW(timeURL);
 		float t = 0;

@@ -32,7 +32,7 @@ public class PageTutorial : Page
 			SetObjActive(en_objs,false);
 			SetObjActive(cn_objs,true);
 		}
-		bool flag = CatControl.Me.clickMode;
+		bool flag = CatControl.Instance.clickMode;
 		clickRoot.gameObject.SetActive (flag);
 		slideRoot.gameObject.SetActive (!flag);
 		if (flag) {

@@ -44,6 +44,7 @@ public class PageUpgradeTutorial : Page
 		case 1:
 			PageStart.Me.OpenStore();
 			CloseMe();
+			UiMgr.Me.ShowPage(PageTypes.UpgradeTutorial, PageShiftType.AddExclusive);
 			break;
 		case 2:
 			PageStore.Me.items[0].Upgrade();

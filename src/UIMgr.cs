@@ -420,8 +420,8 @@ public class UiMgr : MonoBehaviour {
         //开启猫摄像机
         uiCamera.cullingMask |= 1 << (LayerMask.NameToLayer("Player"));
 
-        CatControl.Me.transform.eulerAngles = new Vector3(0, 90, 0);
-        CatControl.Me.transform.position = new Vector3(-1.8f, -0.88f, -2f);
+        CatControl.Instance.transform.eulerAngles = new Vector3(0, 90, 0);
+        CatControl.Instance.transform.position = new Vector3(-1.8f, -0.88f, -2f);
         
         StartCoroutine(LoadingAni());
     }
@@ -437,13 +437,13 @@ public class UiMgr : MonoBehaviour {
             myTime.x += Time.deltaTime;
             float rate = myTime.x / myTime.y;
             loadingImage.anchorMax = new Vector2(rate, 1.0f);
-            CatControl.Me.transform.position = startPos + (endPos - startPos) * rate;
+            CatControl.Instance.transform.position = startPos + (endPos - startPos) * rate;
             yield return null;
         }
         uiCamera.cullingMask &= ~(1 << (LayerMask.NameToLayer("Player")));
         loadingObj.SetActive(false);
         
-        CatControl.Me.Reset();
+        CatControl.Instance.Reset();
         GuiderMgr.Me.enabled = true;        
         if (ConfigMgr.showCover)
         {
@@ -465,7 +465,7 @@ public class UiMgr : MonoBehaviour {
 			ShowPage(PageTypes.NewbieGuide, PageShiftType.Add);
             //重置游戏信息
             CatInfoMgr.Me.ResetData(false);
-            CatControl.Me.Reset();
+            CatControl.Instance.Reset();
             RunPlane.Me.Reset();
             GameMgr.Me.SpdDownView();
             //跑道重置

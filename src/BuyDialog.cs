@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+
+public class BuyDialog : MonoBehaviour
+{
+    public Text desc;
+    Action<bool> onFinish;
+
+    public void SetDesc(string text, Action<bool> onFinishBuy)
+    {
+        gameObject.SetActive(true);
+        desc.text = text;
+        onFinish = onFinishBuy;
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// The type column of an Animal row.
+/// </summary>
+public enum ObstacleType
+{
+    Normal,
+    Animal,
+    Gold,
+    SpeedUp
+}

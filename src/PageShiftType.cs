@@ -1,0 +1,7 @@
+public enum PageShiftType
+{
+    Add,
+    AddExclusive,
+    CloseNow,
+    CloseAll
+}

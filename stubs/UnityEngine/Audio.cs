@@ -1,0 +1,26 @@
+// Stand-in for Unity's audio: AudioSource and AudioClip keep their state; nothing is heard.
+namespace UnityEngine
+{
+    public class AudioClip : Object
+    {
+        AudioClip() { }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            return new AudioClip { name = name };
+        }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public bool loop, mute;
+        public float volume = 1;
+        bool playing;
+
+        public bool isPlaying { get { return playing; } }
+        public void Play() { playing = clip != null; }
+        public void Stop() { playing = false; }
+        // A one-shot leaves no state behind.
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for Unity's Component and Behaviour: owner object, lookups forwarded to it, enabled.
+using System;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject go;
+
+        public GameObject gameObject => go;
+        public Transform transform => go.tr;
+        public override string name { get => go.name; set => go.name = value; }
+        public string tag { get => go.tag; set => go.tag = value; }
+
+        public T GetComponent<T>() => go.GetComponent<T>();
+        public Component GetComponent(Type type) => go.GetComponent(type);
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(methodName, value, options);
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool en = true;
+
+        // On an active object enabling runs OnEnable (and a pending Start), disabling OnDisable.
+        public bool enabled
+        {
+            get => en;
+            set
+            {
+                if (en == value) return;
+                en = value;
+                if (this is MonoBehaviour m && m.awoken && go.activeInHierarchy && !destroyed)
+                    if (value) m.Enable(); else m.Disable();
+            }
+        }
+        public bool isActiveAndEnabled => en && !destroyed && go.activeInHierarchy;
+    }
+}

@@ -1,0 +1,81 @@
+// Stand-in for Unity's UnityEvent family and UnityEditor's UnityEventTools (persistent listeners re-targeted on Instantiate).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        // A persistent (serialized) call: target, method and an optional fixed argument.
+        sealed class Call { internal object target; internal MethodInfo method; internal bool fixedArg; internal object arg; }
+
+        readonly List<Call> calls = new List<Call>();
+        internal readonly List<Delegate> runtime = new List<Delegate>();
+
+        public int GetPersistentEventCount() => calls.Count;
+        public string GetPersistentMethodName(int index) => calls[index].method.Name;
+        public Object GetPersistentTarget(int index) => calls[index].target as Object;
+        public void RemoveAllListeners() => runtime.Clear();
+
+        internal void AddPersistent(Delegate d, bool fixedArg, object arg) =>
+            calls.Add(new Call { target = d.Target, method = d.Method, fixedArg = fixedArg, arg = arg });
+
+        internal UnityEventBase Clone(Dictionary<Object, Object> map)
+        {
+            var e = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+            foreach (var c in calls)
+                e.calls.Add(new Call { target = c.target is Object o && map.TryGetValue(o, out var n) ? n : c.target, method = c.method, fixedArg = c.fixedArg, arg = c.arg });
+            return e;
+        }
+
+        // Persistent calls first (skipped when their target is destroyed), then runtime listeners.
+        protected void InvokeAll(object[] args)
+        {
+            foreach (var c in calls.ToArray())
+            {
+                if (c.target is Object o && !o) continue;
+                var a = c.fixedArg ? new[] { c.arg } : c.method.GetParameters().Length == 0 ? null : args;
+                c.method.Invoke(c.target, BindingFlags.DoNotWrapExceptions, null, a, null);
+            }
+        }
+    }
+
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => runtime.Add(call);
+        public void RemoveListener(UnityAction call) => runtime.Remove(call);
+        public void Invoke()
+        {
+            InvokeAll(null);
+            foreach (UnityAction a in runtime.ToArray()) a();
+        }
+    }
+
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => runtime.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
+        public void Invoke(T0 arg0)
+        {
+            InvokeAll(new object[] { arg0 });
+            foreach (UnityAction<T0> a in runtime.ToArray()) a(arg0);
+        }
+    }
+}
+
+namespace UnityEditor.Events
+{
+    public static class UnityEventTools
+    {
+        public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) => unityEvent.AddPersistent(call, false, null);
+        public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call, false, null);
+        public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) => unityEvent.AddPersistent(call, true, argument);
+        public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) => unityEvent.AddPersistent(call, true, argument);
+        public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) => unityEvent.AddPersistent(call, true, argument);
+    }
+}
