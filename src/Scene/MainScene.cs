@@ -84,7 +84,7 @@ public static partial class MainScene
 		// Trigger zones across the five lanes ahead of the cat (an obstacle reacts as it enters),
 		// and a floor a little under the cat that a falling bomb blasts on.
 		GameObject zones = Obj("Zones", null);
-		Zone(zones, "CanDrop", new Vector3(0, 8, 20), new Vector3(14.4f, 24, 2));
+		Zone(zones, "CanDrop", new Vector3(0, 8, 17), new Vector3(14.4f, 24, 2));
 		Zone(zones, "ChangeLane", new Vector3(0, 0, 18), new Vector3(14.4f, 10, 2));
 		Zone(zones, "CanJump", new Vector3(0, 0, 9), new Vector3(14.4f, 10, 2));
 		Box(Obj("Floor", zones.transform, typeof(BoxCollider)), false, new Vector3(0, -1.5f, 10), new Vector3(14.4f, 2.4f, 30));

@@ -142,7 +142,8 @@ namespace Player
         {
             if (!t.gameObject.activeInHierarchy) return;
             GameObject g = t.gameObject;
-            if (g.GetComponent<Text>() is Text x && x.enabled) s.AppendLine("  " + g.name + ": " + x.text);
+            CanvasRenderer cr = g.GetComponent<CanvasRenderer>();
+            if (g.GetComponent<Text>() is Text x && x.enabled && !(cr && cr.GetAlpha() == 0)) s.AppendLine("  " + g.name + ": " + x.text);
             if (g.GetComponent<InputField>() is InputField f) s.AppendLine("  " + g.name + ": " + f.text);
             if (g.GetComponent<Button>() is Button b) s.AppendLine("  [" + Plain(g.name) + "]" + (b.interactable ? "" : " (off)"));
             if (g.GetComponent<Toggle>() is Toggle o) s.AppendLine("  [" + g.name + "] " + (o.isOn ? "on" : "off") + (o.interactable ? "" : " (off)"));
