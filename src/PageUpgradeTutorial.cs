@@ -44,7 +44,7 @@ public class PageUpgradeTutorial : Page
 		case 1:
 			PageStart.Me.OpenStore();
 			CloseMe();
-			UiMgr.Me.ShowPage(PageTypes.UpgradeTutorial, PageShiftType.AddExclusive);
+			UiMgr.Me.StartCoroutine(ShowInStore());
 			break;
 		case 2:
 			PageStore.Me.items[0].Upgrade();
@@ -56,6 +56,13 @@ public class PageUpgradeTutorial : Page
 			CloseMe();
 			break;
 		}
+	}
+
+	// 商店的Start初始化之后再显示
+	static IEnumerator ShowInStore()
+	{
+		yield return null;
+		UiMgr.Me.ShowPage(PageTypes.UpgradeTutorial, PageShiftType.AddExclusive);
 	}
 
 	IEnumerator ClickAni ()

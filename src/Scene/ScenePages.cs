@@ -43,6 +43,7 @@ public static partial class MainScene
 			Transform day = Ui("Day" + (i + 1), t).transform;
 			si.icons[i] = Img(day, "Icon");
 			si.flags[i] = Img(day, "Signed");
+			si.flags[i].sprite = new Sprite("Signed");
 			si.numbers[i] = Txt(day, "Day" + (i + 1));
 		}
 		si.signInBtn = Btn(t, "SingIn", si.SingIn);
@@ -223,7 +224,7 @@ public static partial class MainScene
 
 		u.GetItemWnd = Ui("GetItem", t);
 		Obj("Particle", u.GetItemWnd.transform, typeof(ParticleSystem));
-		u.ItemList = Array.ConvertAll(new[] { "Fish", "Invincible", "Magnet", "Fly", "Sprint" }, n => Img(u.GetItemWnd.transform, n).gameObject);
+		u.ItemList = Icons(u.GetItemWnd.transform, "Fish", "Invincible", "Magnet", "Fly", "Sprint");
 		u.catchTex = Img(u.GetItemWnd.transform, "Catch");
 		u.catchTex.gameObject.SetActive(false);
 		u.itemNum = Txt(u.GetItemWnd.transform, "ItemNum");
@@ -302,6 +303,17 @@ public static partial class MainScene
 		s.en_objs = s.cn_objs = None;
 	}
 
+	// Item pictures, each named after its item.
+	static GameObject[] Icons(Transform parent, params string[] names)
+	{
+		return Array.ConvertAll(names, n =>
+		{
+			Image i = Img(parent, n);
+			i.sprite = new Sprite(n);
+			return i.gameObject;
+		});
+	}
+
 	static GameObject MissionRow()
 	{
 		GameObject go = Prefab("Prefabs/Items/ItemMission", Ui("ItemMission", null, typeof(ItemMission), typeof(Animator)));
@@ -315,7 +327,7 @@ public static partial class MainScene
 		m.checkIcon = Img(t, "Check");
 		m.conditionTxt = Txt(t, "Condition");
 		m.bonusRoot = Ui("Bonus", t);
-		m.bonusObjs = Array.ConvertAll(new[] { "Fish", "Invincible", "Magnet", "Fly", "Sprint" }, n => Img(m.bonusRoot.transform, n).gameObject);
+		m.bonusObjs = Icons(m.bonusRoot.transform, "Fish", "Invincible", "Magnet", "Fly", "Sprint");
 		m.bonusCt = Txt(m.bonusRoot.transform, "BonusCt");
 		m.bonusNum = Txt(m.bonusRoot.transform, "Bonus");
 		m.btn = Btn(t, "GetReward", m.GetReward);
@@ -338,7 +350,7 @@ public static partial class MainScene
 		GameObject go = Prefab("Prefabs/Items/ItemShopItem", Ui("ItemShopItem", null, typeof(ItemShopItem)));
 		ItemShopItem r = go.GetComponent<ItemShopItem>();
 		Transform t = go.transform;
-		r.icons = Array.ConvertAll(new[] { "Invincible", "Magnet", "Fly", "Sprint" }, n => Img(t, n).gameObject);
+		r.icons = Icons(t, "Invincible", "Magnet", "Fly", "Sprint");
 		r.desc = Txt(t, "Desc");
 		r.detailedDesc = Txt(t, "Detail");
 		r.itemCt = Txt(t, "Count");

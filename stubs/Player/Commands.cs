@@ -140,11 +140,12 @@ namespace Player
 
         static void Walk(StringBuilder s, Transform t)
         {
-            if (!t.gameObject.activeInHierarchy) return;
             GameObject g = t.gameObject;
+            if (!g.activeInHierarchy || g.GetComponent<CanvasGroup>() is CanvasGroup cg && cg.alpha == 0) return;
             CanvasRenderer cr = g.GetComponent<CanvasRenderer>();
             if (g.GetComponent<Text>() is Text x && x.enabled && !(cr && cr.GetAlpha() == 0)) s.AppendLine("  " + g.name + ": " + x.text);
             if (g.GetComponent<InputField>() is InputField f) s.AppendLine("  " + g.name + ": " + f.text);
+            if (g.GetComponent<Image>() is Image im && im.enabled && im.sprite && !g.GetComponent<Selectable>()) s.AppendLine("  " + g.name + (im.sprite.name == g.name ? "" : " (" + im.sprite.name + ")"));
             if (g.GetComponent<Button>() is Button b) s.AppendLine("  [" + Plain(g.name) + "]" + (b.interactable ? "" : " (off)"));
             if (g.GetComponent<Toggle>() is Toggle o) s.AppendLine("  [" + g.name + "] " + (o.isOn ? "on" : "off") + (o.interactable ? "" : " (off)"));
             for (int i = 0; i < t.childCount; i++) Walk(s, t.GetChild(i));

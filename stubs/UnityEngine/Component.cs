@@ -36,6 +36,7 @@ namespace UnityEngine
                     if (value) m.Enable(); else m.Disable();
             }
         }
-        public bool isActiveAndEnabled => en && !destroyed && go.activeInHierarchy;
+        // A behaviour counts once its OnEnable has run, as in Unity.
+        public bool isActiveAndEnabled => this is MonoBehaviour m ? m.on : en && !destroyed && go.activeInHierarchy;
     }
 }
