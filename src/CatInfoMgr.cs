@@ -558,11 +558,11 @@ public class CatInfoMgr
 			}
 		}
 		// ResetData(false) leaves the game in the over state, so collisions and pickups are
-		// ignored.
+		// ignored, and no run for SaveData to reward.
 		isOver = !start;
 		score = 0;
 		currFishCoin = 0;
-		isSaveData = false;
+		isSaveData = !start;
 		collisionNum = 0;
 		collisionNumSum = 0;
 		FlagMagnite = false;
