@@ -111,7 +111,8 @@ public class PageRank : Page {
             rankList.Add(ir);
         }
 
-        // Values 0 to 2 print as 1st to 3rd; any other value is printed as is with "th" added.
+        // The rank counts from 0: 0 to 2 print as 1st to 3rd, any other as its place with "th",
+        // e.g. 3 gives 4th.
         switch (myRank) {
             case 0:
                 rank.text = "1st";
@@ -126,7 +127,7 @@ public class PageRank : Page {
                 break;
 
             default:
-                rank.text = myRank + "th";
+                rank.text = (myRank + 1) + "th";
                 break;
         }
         // Content height is 150 per row plus 10, e.g. 10 rows give 1510.
