@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using Xunit;
 
 public class StartTests
@@ -6,13 +8,13 @@ public class StartTests
 	public void Job01_StartLoadsThenModeChoiceAndSignIn()
 	{
 		Play.Start(wait: 4);
-		Assert.Contains("loading", Play.Show());
+		Assert.Contains("\nloading 50%\n", Play.Show());
 		Play.Do("wait 5");
 		string s = Play.Show();
 		Assert.DoesNotContain("loading", s);
 		Assert.Equal("SignIn, Start, CatchNum", Play.Pages());
 		Assert.Contains("== ModeChoice\n  [StartGame]", s);
 		Assert.True(DBMgr.Me.IsSucceed);
-		Assert.True(System.IO.File.Exists(Play.Data + "/animalData.db"));
+		Assert.Equal(File.ReadAllBytes(AppContext.BaseDirectory + "assets/animalData.db"), File.ReadAllBytes(Play.Data + "/animalData.db"));
 	}
 }

@@ -1,0 +1,139 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Flow;
+
+/// <summary>Jobs 23-24 (upgrade tutorial, keeping data) and CatInfoMgr's rules.</summary>
+public class DataTests
+{
+	[Fact]
+	public void Job23_UpgradeTutorialOnceAfterFirstGameOver()
+	{
+		Play.Start();
+		Play.Click("SingIn", "CloseMe"); // 20 fish
+		GameOver();
+		ToResult();
+		Play.Click("ReturnMain");
+		Assert.Equal("UpgradeTutorial, Start, CatchNum", Play.Pages());
+		Play.Click("OnMyClick");
+		Assert.Equal("UpgradeTutorial, Store, Start, CatchNum", Play.Pages());
+		int fish = CatInfoMgr.Me.fishCoin;
+		Play.Click("OnMyClick");
+		Assert.Equal(fish - 10, CatInfoMgr.Me.fishCoin);
+		Assert.Equal(2, DBMgr.Me.obstacleInfoDic["Cat"].scoreEnhanceLv);
+		Assert.Equal("2/5", Texts("Level")[0]);
+		Play.Click("OnMyClick");
+		Assert.Equal("Start, CatchNum", Play.Pages());
+		Assert.Equal(1, PlayerPrefs.GetInt("FirstGameOver"));
+
+		GameOver(first: false);
+		ToResult();
+		Play.Click("ReturnMain");
+		Assert.Equal("Start, CatchNum", Play.Pages());
+	}
+
+	[Fact]
+	public void Job24_ScoresFishItemsAnimalsUpgradesMissionsSignInSettingsSurviveRestart()
+	{
+		Play.Start();
+		PlayerPrefs.SetInt("FirstGameOver", 1);
+		Play.Click("SingIn", "CloseMe");
+		GameOver();
+		ToResult();
+		Play.Click("ReturnMain", "OpenSetup", "Mute", "ClickToggle", "ClickChangeMode", "CloseWindow", "CloseMe");
+		CatInfoMgr.Me.fishCoin += 100;
+		Play.Click("OpenStore", "Upgrade");                          // Cat's score: 10 fish
+		Play.Do("swipe left", "wait 2", "swipe left", "wait 2");
+		Play.Click("OK", "OpenStore", "SwitchToItemTab", "Buy");     // DiShu; an Invincible: 50 fish
+		Play.Click("CloseAnimal");
+		CatInfoMgr c = CatInfoMgr.Me;
+		Assert.True(c.bestScore > 0);
+		Assert.Equal("1,0,0,0 0,1,2|2 1", string.Join(",", c.ItemCtList) + " " + c.OwnedAnimals + " " + c.signInCount);
+		string before = State();
+
+		Play.Restart();
+		c = CatInfoMgr.Me;
+		Assert.Equal(before, State());
+		Assert.Equal(2, DBMgr.Me.obstacleInfoDic["Cat"].scoreEnhanceLv);
+		Assert.Equal((20 + 12) / 2, c.currProperty.scoreFactor);
+		Assert.True(CatControl.Instance.clickMode);
+		Assert.True(SoundMgr.Me.IsMute());
+		Assert.Equal("Start, CatchNum", Play.Pages()); // signed in today
+	}
+
+	static string State()
+	{
+		CatInfoMgr c = CatInfoMgr.Me;
+		return string.Join(" ", c.bestScore, c.fishCoin, string.Join(",", c.ItemCtList), c.OwnedAnimals, c.signInCount,
+			string.Join(",", MissionMgr.Me.nowMission.Select(m => m.ID)), MissionMgr.Me.CompletedCt);
+	}
+
+	[Fact]
+	public void CatInfoMgr_SaveDataRewardsTheRunOnly()
+	{
+		Play.Start();
+		PlayerPrefs.SetInt("FirstGameOver", 1);
+		Play.Click("CloseMe");
+		GameOver();
+		CatInfoMgr c = CatInfoMgr.Me;
+		c.currProperty.coinFactor = 500; // a bonus of dis / 20 fish
+		float score = c.score, dis = RunPlane.Me.currentDis;
+		int runFish = c.currFishCoin, fish = c.fishCoin;
+		ToResult();
+		Assert.Equal(score * (1 + c.currProperty.scoreFactor * 0.01f) + dis * 2, c.score, 1);
+		Assert.Equal((int)(dis * 0.01f * 500 * 0.01f + runFish), c.currFishCoin);
+		Assert.Equal(fish + c.currFishCoin, c.fishCoin);
+		Assert.Equal((int)c.score, PlayerPrefs.GetInt("bestScore"));
+		Play.Do("wait 2.5");
+		Assert.Equal(((int)c.score).ToString(), Texts("Score")[0]);
+		Assert.Equal("x" + c.currFishCoin, Texts("FishNum")[0]);
+
+		// Back on the Start page the ground rolls on: no run, nothing to reward.
+		int best = (int)c.score;
+		fish = c.fishCoin;
+		Play.Click("ReturnMain");
+		Play.Do("wait 150");
+		Play.Restart();
+		Assert.Equal(best, CatInfoMgr.Me.bestScore);
+		Assert.Equal(fish, CatInfoMgr.Me.fishCoin);
+	}
+
+	[Fact]
+	public void CatInfoMgr_OwnedAnimalsCompanionAndPropertyAveragedAtLevels()
+	{
+		Play.Start();
+		CatInfoMgr.Me.SaveOwnedAnimal("0,1,2,5|5"); // Monkey chosen
+		PlayerPrefs.SetString("CatEnhanceLv", "2,2,1,1,3,1");
+		PlayerPrefs.SetString("MonkeyEnhanceLv", "1,3,1,1,1,5");
+		Play.Restart();
+		Assert.Equal("0,1,2,5|5", CatInfoMgr.Me.OwnedAnimals);
+		PropertyInfo p = CatInfoMgr.Me.currProperty;
+		// Cat at its levels: 20, 20, 300, 500, 700, 300; Monkey at its: 15, 35, 350, 550, 550, 750
+		Assert.Equal(new[] { 17, 27, 325, 525, 625, 525 },
+			new[] { p.scoreFactor, p.coinFactor, p.invincibilityTime, p.attractTime, p.flyTime, p.sprintTime });
+
+		Play.Click("CloseMe", "OpenStore");
+		Assert.Equal(5, PageStore.Me.selectIndex);
+		Assert.True(On("OK"));
+		Assert.Equal(new[] { "1/5", "3/5", "1/5", "1/5", "1/5", "5/5" }, Texts("Level"));
+	}
+
+	[Fact]
+	public void CatInfoMgr_ItemCountsSavedAndRead()
+	{
+		Play.Start();
+		Play.Do("quit"); // its save writes "ic" too
+		PlayerPrefs.SetString("ic", "1,2,3,4");
+		Play.Start(data: Play.Data);
+		Assert.Equal(new[] { 1, 2, 3, 4 }, CatInfoMgr.Me.ItemCtList);
+		Play.Click("CloseMe", "OpenStore", "SwitchToItemTab");
+		Assert.Equal(new[] { "x1", "x2", "x3", "x4" }, Texts("Count"));
+		Play.Click("CloseAnimal", "ShowGift2");
+		AndroidJavaObject.answerPaid = true;
+		Play.Click("BuyGift"); // 500 fish, 5 Fly, 5 Sprint
+		Play.Do("wait 5");
+		Assert.Equal("1,2,8,9", PlayerPrefs.GetString("ic"));
+		Play.Restart();
+		Assert.Equal(new[] { 1, 2, 8, 9 }, CatInfoMgr.Me.ItemCtList);
+	}
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Linq;
+using Mono.Data.Sqlite;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The rules under jobs 1-12: DBMgr's reading, mission texts, the day's missions.</summary>
+public class RuleTests
+{
+	static readonly string[] Lists = { "ScoreMissionList", "ActionMissionList", "ItemMissionList" };
+
+	static void Sql(string db, string sql)
+	{
+		using (var c = new SqliteConnection("URI=file:" + db))
+		{
+			c.Open();
+			new SqliteCommand(sql, c).ExecuteNonQuery();
+		}
+	}
+
+	[Fact]
+	public void DbReadsLaneCellsAndSavedUpgradeLevels()
+	{
+		Play.Start();
+		PlayerPrefs.SetString("CatEnhanceLv", "2,3,4,5,1,2");
+		Play.Do("quit");
+		// A NULL lane, a row whose first lane is negative, index 8 (half a lane right), 18 (up high).
+		Sql(Play.Data + "/animalData.db", "DELETE FROM EasyLevels1; INSERT INTO EasyLevels1 VALUES " +
+			"(50,NULL,3,NULL,NULL,11),(60,-1,0,0,0,0),(70,NULL,8,NULL,NULL,NULL),(80,18,NULL,NULL,NULL,NULL);");
+		Play.Start(data: Play.Data);
+		Assert.Equal(new[] { (3, new Vector3(-1, 0, 50)), (11, new Vector3(2, 0, 50)), (8, new Vector3(-0.5f, 0, 70)), (18, new Vector3(-2, 12, 80)) },
+			ResourceMgr.Me.easyLevelInfos[0].Select(l => (l.index, l.localPos)));
+		ObstacleInfo cat = DBMgr.Me.obstacleInfoDic["Cat"], dog = DBMgr.Me.obstacleInfoDic["Dog"];
+		Assert.Equal(new[] { 2, 3, 4, 5, 1, 2 }, new[] { cat.scoreEnhanceLv, cat.coinEnhanceLv, cat.invincibilityEnhanceLv, cat.attractEnhanceLv, cat.flyEnhanceLv, cat.sprintEnhanceLv });
+		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { dog.scoreEnhanceLv, dog.coinEnhanceLv, dog.invincibilityEnhanceLv, dog.attractEnhanceLv, dog.flyEnhanceLv, dog.sprintEnhanceLv });
+		Assert.Equal(new[] { 5, 5, 5, 5, 5, 5 }, new[] { cat.maxScoreLv, cat.maxCoinLv, cat.maxInvincibilityLv, cat.maxAttractLv, cat.maxFlyLv, cat.maxSprintLv });
+	}
+
+	[Fact]
+	public void MissionTextsReadAsCodePairsInOrder()
+	{
+		TalroDor.StrAnalysis s = MissionInfo.dicHost;
+		Assert.Equal(new[] { (11, 2), (24, 1), (0, 60) }, s.GetData("抓捕狗:2,使用飞行:1,鱼:60").Select(p => (p.X, p.Y)));
+		foreach (var (word, code) in new[] { ("分数", (int)MissionKeyword.StageScore), ("抓捕河马", (int)MissionKeyword.CatchHippo),
+			("抓捕兔子", (int)MissionKeyword.CatchRabbit), ("抓捕地鼠", (int)MissionKeyword.CatchMouse), ("使用磁铁", (int)MissionKeyword.UseAttract),
+			("使用冲刺", (int)MissionKeyword.UseSprint), ("撞击河马", (int)MissionKeyword.StrikeHippo), ("撞击地鼠", (int)MissionKeyword.StrikeMouse),
+			("磁铁", (int)GameItem.Magnet), ("冲刺", (int)GameItem.Sprint) })
+			Assert.Equal(code, s.GetData(word + ":3")[0].X);
+	}
+
+	[Fact]
+	public void DayMissionsPickedSavedAndReloaded()
+	{
+		Play.Start();
+		string today = DateTime.Now.ToString("MMdd");
+		Assert.Equal(today, PlayerPrefs.GetString("MissionDate"));
+		string[] saved = Lists.Select(l => PlayerPrefs.GetString(l)).ToArray();
+		for (int j = 0; j < 3; j++)
+		{
+			int[] ids = saved[j].Split(',').Select(int.Parse).ToArray();
+			Assert.Equal(2, ids.Distinct().Count());
+			Assert.All(ids, id => Assert.Equal(j, DBMgr.Me.missionInfo[id].Position));
+			Assert.Equal(ids[0], MissionMgr.Me.nowMission[j].ID);
+		}
+		Play.Restart();
+		Assert.Equal(saved, Lists.Select(l => PlayerPrefs.GetString(l)));
+		Assert.Equal(saved.Select(l => l.Split(',')[0]), MissionMgr.Me.nowMission.Select(m => m.ID.ToString()));
+		PlayerPrefs.SetString("MissionDate", "0000");
+		PlayerPrefs.SetString(Lists[0], "");
+		Play.Restart();
+		Assert.Equal(today, PlayerPrefs.GetString("MissionDate"));
+		Assert.Equal(2, PlayerPrefs.GetString(Lists[0]).Split(',').Length);
+	}
+
+	// Claims every met mission on the Missions page.
+	static void Claim()
+	{
+		CatInfoMgr.Me.score = 1e6f;
+		foreach (int[] ct in new[] { MissionMgr.Me.catchCt, MissionMgr.Me.strikeCt, MissionMgr.Me.itemUseCt })
+			for (int i = 0; i < ct.Length; i++) ct[i] = 9;
+		Assert.Equal(3, MissionMgr.Me.CheckMission());
+		Play.Click("ShowMission", "GetReward", "GetReward", "GetReward");
+	}
+
+	[Fact]
+	public void MissionsAdvanceThenAllSixGiveTheDaysFishOnce()
+	{
+		Play.Start();
+		int[] ids = Lists.SelectMany(l => PlayerPrefs.GetString(l).Split(',')).Select(int.Parse).ToArray();
+		Claim();
+		Assert.Equal(new[] { ids[1], ids[3], ids[5] }, MissionMgr.Me.nowMission.Select(m => m.ID));
+		Assert.Equal(new[] { ids[1], ids[3], ids[5] }, Lists.Select(l => int.Parse(PlayerPrefs.GetString(l))));
+		Assert.Equal("3 / 6", PageMissions.Me.missionNums.text);
+		Assert.False(PageMissions.Me.rewardBtn.interactable);
+		Play.Click("CloseWnd");
+		Claim();
+		Assert.All(MissionMgr.Me.nowMission, Assert.Null);
+		Assert.Equal("6 / 6", PageMissions.Me.missionNums.text);
+		// The day's reward waits, on the page again and after a restart; then it is given once.
+		Play.Click("CloseWnd", "ShowMission");
+		Assert.True(PageMissions.Me.rewardBtn.interactable);
+		Play.Restart();
+		int fish = CatInfoMgr.Me.fishCoin;
+		Play.Click("ShowMission", "GetDayReward");
+		Assert.Equal(fish + 100, CatInfoMgr.Me.fishCoin);
+		Assert.Equal("no GetDayReward", Play.Do("click GetDayReward"));
+		Play.Click("CloseWnd", "ShowMission");
+		Assert.Equal("no GetDayReward", Play.Do("click GetDayReward"));
+		Play.Restart();
+		Play.Click("ShowMission");
+		Assert.Equal("6 / 6", PageMissions.Me.missionNums.text);
+		Assert.Equal("no GetDayReward", Play.Do("click GetDayReward"));
+		Assert.Equal(fish + 100, CatInfoMgr.Me.fishCoin);
+	}
+}
