@@ -31,6 +31,8 @@ static class Play
 			server = new GameServer.Server();
 			url = "http://127.0.0.1:" + server.Start(0) + "/";
 		}
+		// The last game's folder goes unless it is played on.
+		if (Data != null && data != Data && Directory.Exists(Data)) Directory.Delete(Data, true);
 		Data = data ?? Path.Combine(Path.GetTempPath(), "catrun-tests", Guid.NewGuid().ToString("N"));
 		ResetStatics();
 		Commands.Start(Data, url);
