@@ -74,6 +74,8 @@ public class RunTests
 	public void Job04_RunRollsLevelsByDistance()
 	{
 		Run();
+		// A hit that the dodging misses costs a life, not the run.
+		Info.collisionNum = 1000;
 		Assert.Equal("InGame, CatchNum", Play.Pages());
 		Assert.Equal(9, RunPlane.Me.currentSpeed);
 		float dis = RunPlane.Me.currentDis;
@@ -199,6 +201,8 @@ public class RunTests
 	public void Job09_SpecialStagesPast500Then1250()
 	{
 		Run();
+		// A hit that the dodging misses costs a life, not the run.
+		Info.collisionNum = 1000;
 		foreach (float at in new[] { 500f, 1250f })
 		{
 			Assert.True(Drive.Until(() => Special, 200));
