@@ -32,22 +32,7 @@ static class Flow
 	{
 		if (first) Play.StartRun();
 		else Play.Click("StartGame");
-		Crash();
-	}
-
-	/// <summary>Swipes into the animals ahead until the run is over and the Revive page shows.</summary>
-	public static void Crash()
-	{
-		Assert.True(Play.Until(() =>
-		{
-			CatControl cat = CatControl.Instance;
-			GameObject root = GameObject.Find("_Obstacle");
-			Obstacle a = !root ? null : root.GetComponentsInChildren<Obstacle>().Where(o => o.type == ObstacleType.Animal && !o.isBack
-				&& o.transform.position.z > 2 && o.transform.position.z < 16).OrderBy(o => o.transform.position.z).FirstOrDefault();
-			if (a && !cat.isTurn && !cat.isJump && a.runwayIndex != cat.runwayIndex)
-				Play.Do(a.runwayIndex < cat.runwayIndex ? "swipe left" : "swipe right");
-			return PageRevive.Me != null;
-		}, 150));
+		Drive.Die();
 	}
 
 	/// <summary>From the Revive page to the Result page (through Missions when a mission is met).</summary>
@@ -55,7 +40,7 @@ static class Flow
 	{
 		Play.Click("CloseWindow");
 		if (Play.Pages().StartsWith("Missions")) Play.Click("CloseWnd");
-		Assert.StartsWith("Result", Play.Pages());
+		Assert.Equal("Result, CatchNum", Play.Pages());
 	}
 
 	/// <summary>Sets the saved sign-in time (as PageSignIn saves it) and count.</summary>

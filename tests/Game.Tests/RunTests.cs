@@ -237,9 +237,7 @@ public class RunTests
 	static PageResult Result()
 	{
 		Drive.Die();
-		Play.Click("CloseWindow");
-		if (Play.Pages().StartsWith("Missions")) Play.Click("CloseWnd");
-		Assert.Equal("Result, CatchNum", Play.Pages());
+		Flow.ToResult();
 		return UiMgr.Me.mountTm.GetComponentInChildren<PageResult>();
 	}
 

@@ -200,7 +200,7 @@ public class ServicesTests
 		PlayerPrefs.SetInt("FirstPlayEnd", 0);
 		Play.Click("StartGameBomb", "StartGame");
 		Assert.True(ObstacleMgr.Me.isBomb);
-		Crash();
+		Drive.Die();
 		ToResult();
 		int bomb = PlayerPrefs.GetInt("bombBestScore");
 		Assert.Equal((int)CatInfoMgr.Me.score, bomb);
