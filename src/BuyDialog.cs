@@ -5,12 +5,10 @@ using System;
 public class BuyDialog : MonoBehaviour
 {
     public Text desc;
-    Action<bool> onFinish;
 
     public void SetDesc(string text, Action<bool> onFinishBuy)
     {
         gameObject.SetActive(true);
         desc.text = text;
-        onFinish = onFinishBuy;
     }
 }

@@ -17,11 +17,11 @@ public static partial class MainScene
 	{
 		font = new Font("Font");
 		RegisterPages();
-		GameObject[] obstacles = RegisterWorld();
+		RegisterWorld();
 
 		GameObject db = Obj("DBMgr", null, typeof(DBMgr));
 		GameObject res = Obj("ResourceMgr", null, typeof(ResourceMgr));
-		WireResources(res.GetComponent<ResourceMgr>(), obstacles);
+		WireResources(res.GetComponent<ResourceMgr>());
 
 		GameObject sound = Obj("SoundMgr", null, typeof(SoundMgr));
 		foreach (var f in typeof(SoundMgr).GetFields())

@@ -14,7 +14,7 @@ public static partial class MainScene
 	static GameObject[] efx;
 	static GameObject ufo;
 
-	static GameObject[] RegisterWorld()
+	static void RegisterWorld()
 	{
 		obstacles = Array.ConvertAll(obstacleIds, id => id == null ? null : Obstacle(id));
 		forests = new GameObject[5][];
@@ -23,10 +23,9 @@ public static partial class MainScene
 			forests[i] = new[] { Forest(sets[i]) };
 		efx = Array.ConvertAll(new[] { "Hit", "Blast", "Sparkle" }, n => Prefab("Prefabs/Efx/" + n, Obj(n, null, typeof(ParticleSystem))));
 		ufo = Prefab("Prefabs/Ufo", Obj("Ufo", null, typeof(UfoControl), typeof(MeshRenderer)));
-		return obstacles;
 	}
 
-	static void WireResources(ResourceMgr r, GameObject[] obstacles)
+	static void WireResources(ResourceMgr r)
 	{
 		r.obstacles = obstacles;
 		r.forests = new[] { forests[0][0], forests[1][0] };
