@@ -103,8 +103,8 @@ public class DBMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns the IDs of missions at Pos, shuffled by inserting each at a random index among those
-    /// already placed. Returns an empty list when none match.
+    /// Returns the IDs of missions at Pos, shuffled by inserting each at a random place among those
+    /// already placed, the end included. Returns an empty list when none match.
     /// </summary>
     public List<int> GetRndTypeMission(int Pos)
     {
@@ -113,7 +113,7 @@ public class DBMgr : MonoBehaviour
         {
             if (item.Position == Pos)
             {
-                int a = UnityEngine.Random.Range(0, list.Count);
+                int a = UnityEngine.Random.Range(0, list.Count + 1);
                 list.Insert(a, item.ID);
             }
         }

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A group rolling round RunPlane's axis, relative to its parent, by (currentSpeed - speed) *
-/// wFactor degrees a second. A sub-mover's speed holds the ground speed at its creation, so an
-/// animal closes on the cat at currentSpeed - its own speed.
+/// wFactor degrees a second. A sub-mover's speed holds the ground speed at its creation plus its
+/// own; it rolls back within its group by its own speed alone, so an animal closes on the cat at
+/// currentSpeed - its own speed, whatever the ground's speed does later.
 /// </summary>
 public class ObstacleRunning : MonoBehaviour
 {
@@ -27,6 +28,9 @@ public class ObstacleRunning : MonoBehaviour
 	public void ChangeSpeed()
 	{
 		w = speed * RunPlane.Me.wFactor;
+		// The group already rolls at the current speed.
+		if(isSub)
+			w -= RunPlane.Me.currentSpeed * RunPlane.Me.wFactor;
 	}
 
 	void Update()
@@ -39,7 +43,7 @@ public class ObstacleRunning : MonoBehaviour
 			}
 			wasBehind = behind;
 		}
-		float a = (RunPlane.Me.currentSpeed * RunPlane.Me.wFactor - w) * Time.deltaTime;
+		float a = ((isSub ? 0f : RunPlane.Me.currentSpeed * RunPlane.Me.wFactor) - w) * Time.deltaTime;
 		transform.Rotate(-a, 0f, 0f);
 		obstacleLength -= a;
 	}

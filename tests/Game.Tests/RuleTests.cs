@@ -72,6 +72,18 @@ public class RuleTests
 		Assert.Equal(2, PlayerPrefs.GetString(Lists[0]).Split(',').Length);
 	}
 
+	[Fact]
+	public void DayMissionsDrawEveryMissionOfEachType()
+	{
+		Play.Start();
+		for (int j = 0; j < 3; j++)
+		{
+			// Forty fresh days, drawn as MissionMgr draws them.
+			var drawn = Enumerable.Range(0, 40).SelectMany(d => DBMgr.Me.GetRndTypeMission(j).GetRange(0, 2)).Distinct().OrderBy(id => id);
+			Assert.Equal(DBMgr.Me.missionInfo.Where(m => m.Position == j).Select(m => m.ID).OrderBy(id => id), drawn);
+		}
+	}
+
 	// Claims every met mission on the Missions page.
 	static void Claim()
 	{

@@ -99,6 +99,39 @@ public class RunTests
 		}
 	}
 
+	static ObstacleRunning[] Groups()
+	{
+		return GameObject.Find("_Obstacle").GetComponentsInChildren<ObstacleRunning>().Where(r => !r.isSub).ToArray();
+	}
+
+	// An animal's angle round the ground's axis, in degrees ahead of the cat.
+	static float Angle(Obstacle o)
+	{
+		Vector3 d = o.transform.position - RunPlane.Me.transform.position;
+		return MathF.Atan2(d.z, d.y) * Mathf.Rad2Deg;
+	}
+
+	[Fact]
+	public void Run_AnimalsMadeDuringABoostCloseAtTheGroundSpeedAfterIt()
+	{
+		Run();
+		Info.collisionNum = 1000;
+		var before = Groups();
+		// The item's speed-up, long enough to make a group; another one ends it 0.2 s later.
+		Info.currProperty.sprintTime = 1500;
+		Info.SpeedUp();
+		Assert.True(Drive.Until(() => RunPlane.Me.currentSpeed == 17 && Groups().Except(before).Any(), 15));
+		var made = Groups().Except(before).ToList();
+		Info.currProperty.sprintTime = 20;
+		Info.SpeedUp();
+		Assert.True(Drive.Until(() => RunPlane.Me.currentSpeed == 9, 1));
+		Obstacle a = Drive.Ahead(o => o.type == ObstacleType.Animal && made.Contains(o.parentRunning.parentRunning) && o.transform.position.z > 20).First();
+		float from = Angle(a), t = Time.time;
+		Drive.Until(() => false, 0.5f);
+		float w = (9 - DBMgr.Me.obstacleInfoDic[a._name].speed * 0.01f) * RunPlane.Me.wFactor;
+		Assert.InRange((from - Angle(a)) / (Time.time - t), w * 0.98f, w * 1.02f);
+	}
+
 	[Fact]
 	public void Job05_SwipesMoveOneLaneWithinFive()
 	{
