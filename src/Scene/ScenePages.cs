@@ -271,7 +271,7 @@ public static partial class MainScene
 			s.itemLockIcons[i] = Img(Ui(i == 0 ? "Cat" : obstacleIds[i - 1], s.sr.content).transform, "Lock");
 		s.ok = Btn(t, "OK", s.OK);
 		s.unlock = Btn(t, "Unlock", s.Unlock);
-		s.priceNum = Txt(t, "Price");
+		s.priceNum = Txt(s.unlock.transform, "Price");
 		Btns(t, s.Restore);
 		s.items = new ItemProperty[6];
 		for (int i = 0; i < 6; i++)

@@ -29,7 +29,7 @@ namespace Player
             MainScene.Load();
         }
 
-        // wait S | click NAME | swipe left|right|up|down | tap X Y | key escape | type NAME TEXT | show | quit
+        // wait S | click NAME [N] | swipe left|right|up|down | tap X Y | key escape | type NAME TEXT | show | quit
         public static string Execute(string line)
         {
             string[] a = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -39,7 +39,7 @@ namespace Player
                 case "": break;
                 case "wait": Host.Run(Num(a[1])); break;
                 case "click":
-                    if (Host.Click(a[1], Roots())) Frames(1);
+                    if (Host.Click(a[1], Roots(), a.Length > 2 ? (int)Num(a[2]) : 0)) Frames(1);
                     else r = "no " + a[1];
                     break;
                 case "swipe":

@@ -13,6 +13,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> routines = new List<Coroutine>();
         internal static List<(Object o, double at)> destroys = new List<(Object, double)>();
         static List<Action> next = new List<Action>();
+        static List<Action> ui = new List<Action>();   // clicks, handled in the next frame's Update
 
         public static bool QuitRequested { get; internal set; }
 
@@ -23,7 +24,7 @@ namespace UnityEngine
         {
             foreach (var g in GameObject.all) g.Mark();
             GameObject.all.Clear();
-            live.Clear(); starts.Clear(); routines.Clear(); destroys.Clear(); next.Clear();
+            live.Clear(); starts.Clear(); routines.Clear(); destroys.Clear(); next.Clear(); ui.Clear();
             Resources.assets.Clear();
             Time.Reset();
             Application.dataPath = dataPath;
@@ -39,10 +40,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Step();
-            var q = next;
-            next = new List<Action>();
-            foreach (var a in q)
-                try { a(); } catch (Exception e) { Debug.LogException(e); }
+            RunAll(ref next);
             Input.BeginFrame();
             for (int i = 0; i < starts.Count; i++)
             {
@@ -58,6 +56,7 @@ namespace UnityEngine
                 Phase("FixedUpdate");
                 Physics.Simulate(Time.deltaTime);
             }
+            RunAll(ref ui);
             Phase("Update");
             foreach (var c in routines.ToArray())
                 if (!c.done && c.frame != Time.frameCount && Ready(c)) Resume(c);
@@ -80,6 +79,14 @@ namespace UnityEngine
                 foreach (var c in g.comps.ToArray())
                     if (c is MonoBehaviour m && m.awoken) m.Send("OnApplicationQuit");
             PlayerPrefs.Save();
+        }
+
+        static void RunAll(ref List<Action> queue)
+        {
+            var q = queue;
+            queue = new List<Action>();
+            foreach (var a in q)
+                try { a(); } catch (Exception e) { Debug.LogException(e); }
         }
 
         static void Phase(string msg)

@@ -1,5 +1,6 @@
 // Stand-in for the phone's touch screen and keys: the host's calls that feed Input, and a click on a named UI control.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 namespace UnityEngine
@@ -28,27 +29,27 @@ namespace UnityEngine
         public static void KeyDown(KeyCode key) { Input.QueueKey(key); }
 
         // The first active object named `name` (roots in order, depth first) with an interactable
-        // Button (clicked) or Toggle (switched); false if none.
-        public static bool Click(string name, IEnumerable<Transform> roots)
+        // Button (clicked) or Toggle (switched), or with n the n-th such object whether it can be
+        // clicked or not, handled in the next frame's Update as the event system does; false if none
+        // can be.
+        public static bool Click(string name, IEnumerable<Transform> roots, int n = 0)
         {
+            var found = new List<Selectable>();
             foreach (Transform r in roots)
-                if (r != null && ClickIn(r, name)) return true;
-            return false;
+                if (r != null) Find(r, name, found);
+            Selectable s = n > 0 ? found.ElementAtOrDefault(n - 1) : found.FirstOrDefault(c => c.IsActive() && c.IsInteractable());
+            if (s == null || !s.IsActive() || !s.IsInteractable()) return false;
+            if (s is Button b) ui.Add(b.onClick.Invoke);
+            else if (s is Toggle g) ui.Add(() => g.isOn = !g.isOn);
+            return true;
         }
 
-        static bool ClickIn(Transform t, string name)
+        static void Find(Transform t, string name, List<Selectable> found)
         {
-            if (!t.gameObject.activeInHierarchy) return false;
-            if (t.gameObject.name == name)
-            {
-                Button b = t.gameObject.GetComponent<Button>();
-                if (b != null && b.IsActive() && b.IsInteractable()) { b.onClick.Invoke(); return true; }
-                Toggle g = t.gameObject.GetComponent<Toggle>();
-                if (g != null && g.IsActive() && g.IsInteractable()) { g.isOn = !g.isOn; return true; }
-            }
+            if (!t.gameObject.activeInHierarchy) return;
+            if (t.gameObject.name == name && ((Selectable)t.gameObject.GetComponent<Button>() ?? t.gameObject.GetComponent<Toggle>()) is Selectable s) found.Add(s);
             for (int i = 0; i < t.childCount; i++)
-                if (ClickIn(t.GetChild(i), name)) return true;
-            return false;
+                Find(t.GetChild(i), name, found);
         }
     }
 }
