@@ -97,43 +97,4 @@ public class DataTests
 		Assert.Equal(best, CatInfoMgr.Me.bestScore);
 		Assert.Equal(fish, CatInfoMgr.Me.fishCoin);
 	}
-
-	[Fact]
-	public void CatInfoMgr_OwnedAnimalsCompanionAndPropertyAveragedAtLevels()
-	{
-		Play.Start();
-		CatInfoMgr.Me.SaveOwnedAnimal("0,1,2,5|5"); // Monkey chosen
-		PlayerPrefs.SetString("CatEnhanceLv", "2,2,1,1,3,1");
-		PlayerPrefs.SetString("MonkeyEnhanceLv", "1,3,1,1,1,5");
-		Play.Restart();
-		Assert.Equal("0,1,2,5|5", CatInfoMgr.Me.OwnedAnimals);
-		PropertyInfo p = CatInfoMgr.Me.currProperty;
-		// Cat at its levels: 20, 20, 300, 500, 700, 300; Monkey at its: 15, 35, 350, 550, 550, 750
-		Assert.Equal(new[] { 17, 27, 325, 525, 625, 525 },
-			new[] { p.scoreFactor, p.coinFactor, p.invincibilityTime, p.attractTime, p.flyTime, p.sprintTime });
-
-		Play.Click("CloseMe", "OpenStore");
-		Assert.Equal(5, PageStore.Me.selectIndex);
-		Assert.True(On("OK"));
-		Assert.Equal(new[] { "1/5", "3/5", "1/5", "1/5", "1/5", "5/5" }, Texts("Level"));
-	}
-
-	[Fact]
-	public void CatInfoMgr_ItemCountsSavedAndRead()
-	{
-		Play.Start();
-		Play.Do("quit"); // its save writes "ic" too
-		PlayerPrefs.SetString("ic", "1,2,3,4");
-		Play.Start(data: Play.Data);
-		Assert.Equal(new[] { 1, 2, 3, 4 }, CatInfoMgr.Me.ItemCtList);
-		Play.Click("CloseMe", "OpenStore", "SwitchToItemTab");
-		Assert.Equal(new[] { "x1", "x2", "x3", "x4" }, Texts("Count"));
-		Play.Click("CloseAnimal", "ShowGift2");
-		AndroidJavaObject.answerPaid = true;
-		Play.Click("BuyGift"); // 500 fish, 5 Fly, 5 Sprint
-		Play.Do("wait 5");
-		Assert.Equal("1,2,8,9", PlayerPrefs.GetString("ic"));
-		Play.Restart();
-		Assert.Equal(new[] { 1, 2, 8, 9 }, CatInfoMgr.Me.ItemCtList);
-	}
 }

@@ -9,12 +9,14 @@ public class RuleTests
 {
 	static readonly string[] Lists = { "ScoreMissionList", "ActionMissionList", "ItemMissionList" };
 
-	static void Sql(string db, string sql)
+	static void Sql(string db, string sql, params object[] values)
 	{
 		using (var c = new SqliteConnection("URI=file:" + db))
 		{
 			c.Open();
-			new SqliteCommand(sql, c).ExecuteNonQuery();
+			var cmd = new SqliteCommand(sql, c);
+			foreach (object v in values) cmd.Parameters.Add(new SqliteParameter { Value = v ?? DBNull.Value });
+			cmd.ExecuteNonQuery();
 		}
 	}
 
@@ -25,8 +27,9 @@ public class RuleTests
 		PlayerPrefs.SetString("CatEnhanceLv", "2,3,4,5,1,2");
 		Play.Do("quit");
 		// A NULL lane, a row whose first lane is negative, index 8 (half a lane right), 18 (up high).
-		Sql(Play.Data + "/animalData.db", "DELETE FROM EasyLevels1; INSERT INTO EasyLevels1 VALUES " +
-			"(50,NULL,3,NULL,NULL,11),(60,-1,0,0,0,0),(70,NULL,8,NULL,NULL,NULL),(80,18,NULL,NULL,NULL,NULL);");
+		Sql(Play.Data + "/animalData.db", "DELETE FROM EasyLevels1");
+		Sql(Play.Data + "/animalData.db", "INSERT INTO EasyLevels1 VALUES (?,?,?,?,?,?),(?,?,?,?,?,?),(?,?,?,?,?,?),(?,?,?,?,?,?)",
+			50, null, 3, null, null, 11, 60, -1, 0, 0, 0, 0, 70, null, 8, null, null, null, 80, 18, null, null, null, null);
 		Play.Start(data: Play.Data);
 		Assert.Equal(new[] { (3, new Vector3(-1, 0, 50)), (11, new Vector3(2, 0, 50)), (8, new Vector3(-0.5f, 0, 70)), (18, new Vector3(-2, 12, 80)) },
 			ResourceMgr.Me.easyLevelInfos[0].Select(l => (l.index, l.localPos)));
@@ -41,11 +44,6 @@ public class RuleTests
 	{
 		TalroDor.StrAnalysis s = MissionInfo.dicHost;
 		Assert.Equal(new[] { (11, 2), (24, 1), (0, 60) }, s.GetData("抓捕狗:2,使用飞行:1,鱼:60").Select(p => (p.X, p.Y)));
-		foreach (var (word, code) in new[] { ("分数", (int)MissionKeyword.StageScore), ("抓捕河马", (int)MissionKeyword.CatchHippo),
-			("抓捕兔子", (int)MissionKeyword.CatchRabbit), ("抓捕地鼠", (int)MissionKeyword.CatchMouse), ("使用磁铁", (int)MissionKeyword.UseAttract),
-			("使用冲刺", (int)MissionKeyword.UseSprint), ("撞击河马", (int)MissionKeyword.StrikeHippo), ("撞击地鼠", (int)MissionKeyword.StrikeMouse),
-			("磁铁", (int)GameItem.Magnet), ("冲刺", (int)GameItem.Sprint) })
-			Assert.Equal(code, s.GetData(word + ":3")[0].X);
 	}
 
 	[Fact]

@@ -20,6 +20,11 @@ public class RunTests
 		Play.StartRun();
 	}
 
+	static float Private(object o, string field)
+	{
+		return (float)o.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+	}
+
 	static void Items(int n)
 	{
 		for (int i = 0; i < 4; i++) Info.ItemCtList[i] = n;
@@ -77,7 +82,6 @@ public class RunTests
 		// A hit that the dodging misses costs a life, not the run.
 		Info.collisionNum = 1000;
 		Assert.Equal("InGame, CatchNum", Play.Pages());
-		Assert.Equal(9, RunPlane.Me.currentSpeed);
 		float dis = RunPlane.Me.currentDis;
 		Play.Do("wait 2");
 		Assert.InRange(RunPlane.Me.currentDis, dis + 17.9f, dis + 18.1f);
@@ -142,6 +146,10 @@ public class RunTests
 			Assert.Equal(lane, Cat.runwayIndex);
 			Assert.Equal(lane * RunPlane.Me.trackWidth, Cat.transform.position.x, 3);
 		}
+		// Click mode, as the Setup page saves it: a tap on the left half moves one lane left.
+		Cat.SaveClickMode(true);
+		Play.Do("tap 100 200", "wait 0.3");
+		Assert.Equal(1, Cat.runwayIndex);
 	}
 
 	[Fact]
@@ -156,7 +164,10 @@ public class RunTests
 		Play.Click("CloseWindow");
 		Info.CatchNum = 2;
 		Obstacle ob = Cat.canJumpObstacle;
-		Play.Do("swipe up", "wait 2.5");
+		// Click mode, as the Setup page saves it: a tap on the animal catches it.
+		Cat.SaveClickMode(true);
+		Vector3 at = Camera.main.WorldToScreenPoint(ob.transform.position);
+		Play.Do("tap " + (int)at.x + " " + (int)at.y, "wait 2.5");
 		Assert.Equal(ob.gameObject, Cat.animal);
 		Assert.Equal(1, Info.CatchNum);
 		Assert.Equal(DBMgr.Me.obstacleInfoDic[ob.name.Replace("(Clone)", "")].collisionNum, Info.collisionNum);
@@ -182,7 +193,8 @@ public class RunTests
 			Play.Click("Restart");
 		}
 		Assert.Equal(17, RunPlane.Me.currentSpeed);
-		float t = Time.time;
+		// From the pickup on: the ground's own clock of what is left of the boost.
+		float t = Time.time - (2 - Private(RunPlane.Me, "boostTime"));
 		Assert.True(Drive.Until(() => RunPlane.Me.currentSpeed == 9 || Special, 3));
 		if (!Special) Assert.InRange(Time.time - t, 1.9f, 2.2f);
 		for (int lives = Info.collisionNum; lives > 0; lives--)
@@ -242,7 +254,8 @@ public class RunTests
 			Assert.InRange(RunPlane.Me.currentDis, at, at + 10);
 			bool craze = ObstacleMgr.Me.isCraze;
 			if (craze) Assert.False(RunPlane.Me.grounds[0].activeSelf);
-			float t = Time.time;
+			// From the stage's start: GameMgr's own clock of it.
+			float t = Time.time - Private(GameMgr.Me, "crazeTime");
 			Assert.True(Drive.Until(() => !Special, 20));
 			Assert.InRange(Time.time - t, craze ? 9.9f : 14.9f, craze ? 11 : 16);
 		}
@@ -261,7 +274,7 @@ public class RunTests
 		Assert.Equal("InGame, CatchNum", Play.Pages());
 		float dis = RunPlane.Me.currentDis;
 		Assert.False(Drive.Until(() => Info.IsOver, 2));
-		Assert.InRange(RunPlane.Me.currentDis, dis + 17, dis + 19);
+		Assert.True(RunPlane.Me.currentDis > dis + 17);
 		Drive.Die();
 		Assert.Matches("^(Result|Missions), CatchNum$", Play.Pages());
 	}

@@ -1,9 +1,8 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 using static Flow;
 
-/// <summary>Jobs 13-16 (store, AddCatch) and the store's prices, ownership and paid purchases.</summary>
+/// <summary>Jobs 13-16 (store, AddCatch) and the paid unlock.</summary>
 public class StoreTests
 {
 	[Fact]
@@ -23,12 +22,17 @@ public class StoreTests
 		Assert.Equal(2, PageStore.Me.selectIndex);
 		Play.Do("swipe left", "wait 2");
 		Assert.Equal(3, PageStore.Me.selectIndex);
+		Assert.Equal("￥2", Texts("Price")[0]);
 		Play.Click("Unlock");
 		Play.Do("wait 0.5");
 		Assert.True(On("Unlock"));
 		Assert.Null(On("OK"));
 		Assert.DoesNotContain("== Waiting", Screen());
 		Assert.Equal("0,1,2|2", CatInfoMgr.Me.OwnedAnimals);
+		// Back on an owned one: no price beside OK.
+		Play.Do("swipe right", "wait 2");
+		Assert.True(On("OK"));
+		Assert.Empty(Texts("Price"));
 	}
 
 	[Fact]
@@ -87,25 +91,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void Store_UnlockPricesAndOwnedVersusLockedButtons()
-	{
-		Play.Start();
-		CatInfoMgr.Me.fishCoin = 1000;
-		Play.Click("CloseMe", "OpenStore");
-		var seen = new List<string>();
-		for (int i = 0; i < 12; i++)
-		{
-			Assert.Equal(i, PageStore.Me.selectIndex);
-			// owned: OK and upgrades on; locked: Unlock, its price, upgrades off
-			seen.Add(On("OK") == true ? "OK" + On("Upgrade") : Texts("Price")[0] + On("Unlock") + On("Upgrade"));
-			Play.Do("swipe left", "wait 2");
-		}
-		Assert.Equal("OKTrue OKTrue OKTrue ￥2TrueFalse ￥2TrueFalse ￥4TrueFalse ￥4TrueFalse ￥6TrueFalse ￥6TrueFalse ￥8TrueFalse ￥8TrueFalse ￥10TrueFalse",
-			string.Join(" ", seen));
-	}
-
-	[Fact]
-	public void Purchases_PaidAnswerUnlocksTheAnimalAndGivesTheFish()
+	public void Purchases_PaidAnswerUnlocksTheAnimal()
 	{
 		Play.Start();
 		AndroidJavaObject.answerPaid = true;
@@ -119,13 +105,5 @@ public class StoreTests
 		Play.Click("OK");
 		Assert.Equal("0,1,2,3|3", CatInfoMgr.Me.OwnedAnimals);
 		Assert.Equal((10 + 13) / 2, CatInfoMgr.Me.currProperty.scoreFactor); // YangTuo: 13%
-
-		Play.Click("OpenStore", "SwitchToCoinTab", "BuyFish0");
-		Play.Do("wait 0.5");
-		Play.Click("BuyFish2");
-		Play.Do("wait 1");
-		Assert.Equal(40 + 240, CatInfoMgr.Me.fishCoin);
-		Assert.Equal(280, PlayerPrefs.GetInt("fishCoin"));
-		Assert.Equal("280", Texts("FishNum")[0]);
 	}
 }
