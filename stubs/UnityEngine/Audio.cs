@@ -14,12 +14,9 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop, mute;
-        public float volume = 1;
         bool playing;
 
-        public bool isPlaying { get { return playing; } }
         public void Play() { playing = clip != null; }
-        public void Stop() { playing = false; }
         // A one-shot leaves no state behind.
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
     }

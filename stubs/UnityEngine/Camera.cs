@@ -12,7 +12,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000;
+        public float nearClipPlane = 0.3f;
         public int cullingMask = -1;
         static Camera cached;
 

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         static void W(string p, object m) => Console.Error.WriteLine(p + (m?.ToString() ?? "Null").Replace("\r", "").Replace("\n", " | "));
         public static void Log(object message) => W("", message);
-        public static void LogWarning(object message) => W("Warning: ", message);
         public static void LogError(object message) => W("Error: ", message);
         public static void LogException(Exception exception) => W("Exception: ", exception);
     }

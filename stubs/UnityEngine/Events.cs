@@ -17,11 +17,6 @@ namespace UnityEngine.Events
         readonly List<Call> calls = new List<Call>();
         internal readonly List<Delegate> runtime = new List<Delegate>();
 
-        public int GetPersistentEventCount() => calls.Count;
-        public string GetPersistentMethodName(int index) => calls[index].method.Name;
-        public Object GetPersistentTarget(int index) => calls[index].target as Object;
-        public void RemoveAllListeners() => runtime.Clear();
-
         internal void AddPersistent(Delegate d, bool fixedArg, object arg) =>
             calls.Add(new Call { target = d.Target, method = d.Method, fixedArg = fixedArg, arg = arg });
 
@@ -47,8 +42,6 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => runtime.Add(call);
-        public void RemoveListener(UnityAction call) => runtime.Remove(call);
         public void Invoke()
         {
             InvokeAll(null);
@@ -58,8 +51,6 @@ namespace UnityEngine.Events
 
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => runtime.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => runtime.Remove(call);
         public void Invoke(T0 arg0)
         {
             InvokeAll(new object[] { arg0 });
@@ -76,6 +67,5 @@ namespace UnityEditor.Events
         public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) => unityEvent.AddPersistent(call, false, null);
         public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) => unityEvent.AddPersistent(call, true, argument);
         public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) => unityEvent.AddPersistent(call, true, argument);
-        public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) => unityEvent.AddPersistent(call, true, argument);
     }
 }

@@ -107,11 +107,6 @@ namespace UnityEngine
             foreach (var c in comps) if (c is T t) return t;
             return default;
         }
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in comps) if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
         public T[] GetComponents<T>() => Collect<T>(false, true, false);
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {

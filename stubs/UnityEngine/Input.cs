@@ -4,13 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { Escape = 27 }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
     }
@@ -36,7 +35,6 @@ namespace UnityEngine
 
         // Mouse button 0 follows touch 0: down on the frame it begins, held until it ends.
         public static bool GetMouseButtonDown(int button) { return button == 0 && cur.touched && cur.touch.phase == TouchPhase.Began; }
-        public static bool GetMouseButton(int button) { return button == 0 && cur.touched && cur.touch.phase != TouchPhase.Ended && cur.touch.phase != TouchPhase.Canceled; }
         public static bool GetKeyDown(KeyCode key) { return cur.keys.Contains(key); }
 
         static Slot At(int i)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
     public struct Bounds
     {
@@ -40,7 +40,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get; }
         internal Collision(Collider other) { collider = other; rigidbody = other.attachedRigidbody; }
         public GameObject gameObject { get { return rigidbody != null ? rigidbody.gameObject : collider.gameObject; } }
-        public Transform transform { get { return gameObject.transform; } }
     }
 
     public class Collider : Component
@@ -63,7 +62,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public Bounds bounds { get { return WorldBox(); } }
         internal virtual Bounds WorldBox() { return new Bounds(transform.position, Vector3.zero); }
     }
 
@@ -97,7 +95,6 @@ namespace UnityEngine
         public Vector3 centerOfMass;
         Vector3 vel, impulse, accel;
 
-        public Vector3 velocity { get { return vel; } set { vel = value; } }
         // A kinematic body is moved only by its transform; it keeps no velocity.
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; if (value) vel = Vector3.zero; } }
 
@@ -198,12 +195,6 @@ namespace UnityEngine
         {
             RaycastHit hit;
             return Raycast(ray, out hit, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask);
         }
 
         // Nearest enabled box (triggers too) on a layer in the mask; a box holding the origin is not hit.

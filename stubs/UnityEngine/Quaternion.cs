@@ -1,6 +1,5 @@
 // Stand-in for Unity's Quaternion (Euler order Z, then X, then Y; left-handed like Unity).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -104,7 +103,5 @@ namespace UnityEngine
             float m = MathF.Sqrt(Dot(q, q));
             return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
-
-        public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 }

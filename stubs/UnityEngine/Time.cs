@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float timeScale { get => scale; set => scale = Math.Max(0, value); }
         public static float deltaTime { get; private set; } = 1f / 30;
         public static float unscaledDeltaTime => 1f / 30;
-        public static float fixedDeltaTime => deltaTime;
         public static float time => (float)now;
         public static float unscaledTime => (float)unow;
         public static int frameCount { get; private set; }

@@ -77,7 +77,6 @@ namespace UnityEngine
             p.kids.Remove(this);
             p.kids.Insert(Math.Clamp(index, 0, p.kids.Count), this);
         }
-        public int GetSiblingIndex() => p is null ? 0 : p.kids.IndexOf(this);
 
         public Vector3 TransformPoint(Vector3 v)
         {
