@@ -14,10 +14,9 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop, mute;
-        bool playing;
 
-        public void Play() { playing = clip != null; }
-        // A one-shot leaves no state behind.
+        // Nothing is heard, and nothing reads whether it plays.
+        public void Play() { }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine.Events
         sealed class Call { internal object target; internal MethodInfo method; internal bool fixedArg; internal object arg; }
 
         readonly List<Call> calls = new List<Call>();
-        internal readonly List<Delegate> runtime = new List<Delegate>();
 
         internal void AddPersistent(Delegate d, bool fixedArg, object arg) =>
             calls.Add(new Call { target = d.Target, method = d.Method, fixedArg = fixedArg, arg = arg });
@@ -28,7 +27,7 @@ namespace UnityEngine.Events
             return e;
         }
 
-        // Persistent calls first (skipped when their target is destroyed), then runtime listeners.
+        // Persistent calls, skipped when their target is destroyed.
         protected void InvokeAll(object[] args)
         {
             foreach (var c in calls.ToArray())
@@ -45,7 +44,6 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             InvokeAll(null);
-            foreach (UnityAction a in runtime.ToArray()) a();
         }
     }
 
@@ -54,7 +52,6 @@ namespace UnityEngine.Events
         public void Invoke(T0 arg0)
         {
             InvokeAll(new object[] { arg0 });
-            foreach (UnityAction<T0> a in runtime.ToArray()) a(arg0);
         }
     }
 }

@@ -109,16 +109,13 @@ namespace UnityEngine
         }
     }
 
-    // Parameters (a trigger is a bool that SetTrigger sets) and the state CrossFade names.
+    // Nothing plays, and nothing reads the parameters or the state back.
     public class Animator : Behaviour
     {
         public float speed = 1;
-        readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-        readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        string state;
 
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public void SetTrigger(string name) { bools[name] = true; }
-        public void CrossFade(string stateName, float normalizedTransitionDuration) { state = stateName; }
+        public void SetInteger(string name, int value) { }
+        public void SetTrigger(string name) { }
+        public void CrossFade(string stateName, float normalizedTransitionDuration) { }
     }
 }

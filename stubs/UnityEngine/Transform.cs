@@ -114,7 +114,6 @@ namespace UnityEngine
     // Plain stored layout state; anchoredPosition is the local position's x and y.
     public sealed class RectTransform : Transform
     {
-        public Vector2 anchorMin { get; set; } = new Vector2(.5f, .5f);
         public Vector2 anchorMax { get; set; } = new Vector2(.5f, .5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(.5f, .5f);
@@ -133,7 +132,7 @@ namespace UnityEngine
         internal override void CopyFrom(Transform o)
         {
             base.CopyFrom(o);
-            if (o is RectTransform r) { anchorMin = r.anchorMin; anchorMax = r.anchorMax; sizeDelta = r.sizeDelta; pivot = r.pivot; }
+            if (o is RectTransform r) { anchorMax = r.anchorMax; sizeDelta = r.sizeDelta; pivot = r.pivot; }
         }
     }
 }
