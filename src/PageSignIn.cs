@@ -121,7 +121,7 @@ public class PageSignIn : Page
 		}
 		if (!netTimeMono) {
 			GameObject go = new GameObject ("_NetTime");
-			netTimeMono = go.AddComponent<MonoBehaviour> ();
+			netTimeMono = go.AddComponent<NetTimeMono> ();
 		}
 		yield return netTimeMono.StartCoroutine (GetNetTime ());
 		if (isError){
@@ -183,5 +183,10 @@ public class PageSignIn : Page
 			TimeSpan toNow = new TimeSpan(lTime);
 			netTime = dtStart.Add(toNow);
 		}
+	}
+
+	// The _NetTime object's own behaviour, which runs GetNetTime; Unity adds no bare MonoBehaviour.
+	class NetTimeMono : MonoBehaviour
+	{
 	}
 }

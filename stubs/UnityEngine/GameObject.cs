@@ -88,8 +88,14 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         // A RectTransform replaces the Transform; behaviours get Awake/OnEnable at once when active.
+        // The bare MonoBehaviour is refused with an error and null, as in Unity.
         public Component AddComponent(Type t)
         {
+            if (t == typeof(MonoBehaviour))
+            {
+                Debug.LogError("AddComponent with MonoBehaviour is not allowed. Create a class that derives from MonoBehaviour and add it instead.");
+                return null;
+            }
             if (typeof(Transform).IsAssignableFrom(t))
             {
                 if (t == typeof(RectTransform) && !(tr is RectTransform)) tr.MoveTo(new RectTransform());
