@@ -109,9 +109,9 @@ public class CatInfoMgr
 	public IEnumerator MagnetOn (float inTime)
 	{
 		FlagMagnite = true;
+		MissionMgr.Me.itemUseCt[1]++;
 		Vector2 time = new Vector2 (0, inTime);
 		while (time.x < time.y) {
-			MissionMgr.Me.itemUseCt[1]++;
 			time.x += Time.deltaTime;
 			yield return null;
 		}

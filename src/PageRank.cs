@@ -111,8 +111,8 @@ public class PageRank : Page {
             rankList.Add(ir);
         }
 
-        // The rank counts from 0: 0 to 2 print as 1st to 3rd, any other as its place with "th",
-        // e.g. 3 gives 4th.
+        // The rank counts from 0: 0 to 2 print as 1st to 3rd, any other as its place with its
+        // suffix, e.g. 3 gives 4th, 20 gives 21st and 10 gives 11th.
         switch (myRank) {
             case 0:
                 rank.text = "1st";
@@ -127,7 +127,9 @@ public class PageRank : Page {
                 break;
 
             default:
-                rank.text = (myRank + 1) + "th";
+                int place = myRank + 1;
+                string[] suffix = { "th", "st", "nd", "rd" };
+                rank.text = place + suffix[place % 100 / 10 == 1 || place % 10 > 3 ? 0 : place % 10];
                 break;
         }
         // Content height is 150 per row plus 10, e.g. 10 rows give 1510.

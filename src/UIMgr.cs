@@ -236,16 +236,21 @@ public class UiMgr : MonoBehaviour {
     public void FloatMe(IPage pageObj)
     {
         Stack<IPage> stackTemp = new Stack<IPage>();
+        Stack<PageShiftType> shiftTemp = new Stack<PageShiftType>();
         while (pageStack.Peek() != pageObj)
         {
             stackTemp.Push(pageStack.Pop());
+            shiftTemp.Push(shiftFlags.Pop());
         }
         pageStack.Pop();
+        PageShiftType shift = shiftFlags.Pop();
         while (stackTemp.Count > 0)
         {
             pageStack.Push(stackTemp.Pop());
+            shiftFlags.Push(shiftTemp.Pop());
         }
         pageStack.Push(pageObj);
+        shiftFlags.Push(shift);
     }
 
     public void HideNowPage()

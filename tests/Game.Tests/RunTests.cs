@@ -228,8 +228,7 @@ public class RunTests
 		Lasts(p.flyTime, () => Info.flagFly);
 		Assert.False(Cat.Rocket.activeSelf);
 		Assert.Equal(new[] { 0, 0, 0, 0 }, Info.ItemCtList);
-		Assert.Equal(1, MissionMgr.Me.itemUseCt[0]);
-		Assert.Equal(1, MissionMgr.Me.itemUseCt[2]);
+		Assert.Equal(new[] { 1, 1, 1, 0 }, MissionMgr.Me.itemUseCt);
 		Assert.False(Info.IsOver);
 	}
 

@@ -109,6 +109,10 @@ public class ServicesTests
 		Assert.Equal(new[] { "1st", "2nd" }, Texts("Rank"));
 		Assert.Equal("2nd", Texts("MyRank")[0]);
 
+		File.WriteAllText(board, "A,50|20");
+		Play.Do("type NameInput E", "wait 0.2");
+		Assert.Equal("21st", Texts("MyRank")[0]);
+
 		File.WriteAllText(board, "");
 		Play.Do("type NameInput C", "wait 0.2");
 		Assert.Empty(Texts("Rank"));
