@@ -524,12 +524,13 @@ public class CatControl : MonoBehaviour {
 	}
 
 	public void CatTumble(){
-		// Stopping all coroutines also ends CamAni, so isAni must be cleared here or the camera
-		// shake could never restart.
+		// Stopping all coroutines also ends CamAni, so isAni must be cleared and the camera put
+		// back here, or the shake could never restart and the camera would stay offset.
 		StopAllCoroutines();
 		isTurn=false;
 		isJump=false;
 		isAni=false;
+		camAniTrans.localPosition=Vector3.zero;
 		if(animal)
 			animal.layer=9;
 		myTrans.gameObject.layer=9;
@@ -567,6 +568,7 @@ public class CatControl : MonoBehaviour {
 		col.enabled=true;
 		CatInfoMgr.Me.level=1;
 		isAni=false;
+		camAniTrans.localPosition=Vector3.zero;
 		myTrans.gameObject.layer=10;
 		rig.useGravity=false;
 		rig.isKinematic=true;

@@ -470,7 +470,7 @@ public class CatInfoMgr
 			ownedAnimals = "0,1,2|";
 		}
 		//读取上一次使用的排行榜名
-		rankingName = PlayerPrefs.GetString ("RankName");
+		rankingName = PlayerPrefs.GetString ("RankName", rankingName);
 		CatControl.Instance.clickMode = PlayerPrefs.GetInt ("ClickMode") == 1;
 		ObstacleInfo info = DBMgr.Me.obstacleInfoDic ["Cat"];
 		// Database speeds are stored in hundredths, e.g. 900 gives 9.

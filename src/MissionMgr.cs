@@ -279,8 +279,7 @@ public class MissionMgr
 			PlayerPrefs.SetString(MissionTypeList[i], missionStr);
 			i++;
 		}
-		// Flags are appended to the last list's string, so the state saved is that list followed
-		// by the four flags.
+		missionStr = string.Empty;
 		for (int j = 0; j < 4; j++)
 		{
 			if (missionFlags[j] == true)

@@ -114,7 +114,7 @@ public class ObstacleMgr
 			for(int i = 0; i < courseNumList[course]; i++) {
 				// Inserting each value at a random index builds a shuffled order of 0..n-1.
 				// Popping from the end then returns every index once before the list is refilled.
-				rndQueue[course].Insert(Random.Range(0,rndQueue[course].Count), i);
+				rndQueue[course].Insert(Random.Range(0,rndQueue[course].Count + 1), i);
 			}
 		}
 		int count = rndQueue[course].Count;

@@ -30,7 +30,7 @@ public class PageInGame : Page {
         base.InitMe();
         me = this;
         scoreNum.text = ((int)CatInfoMgr.Me.score).ToString();
-        fishNum.text = CatInfoMgr.Me.currFishCoin.ToString();
+        fishNum.text = "x" + CatInfoMgr.Me.currFishCoin.ToString();
 
         // Language 0 shows the English objects; any other value shows the Chinese ones.
         if (ConfigMgr.language == 0) {
@@ -94,7 +94,7 @@ public class PageInGame : Page {
             yield return null;
         }
         flagAni = false;
-        transform.localScale = Vector3.one;
+        bestScoreRoot.localScale = Vector3.one;
     }
 
     public void SetBlood(int current, int max) {

@@ -15,6 +15,7 @@ public class ItemProperty : MonoBehaviour
     public Text costNum;
     Font numItem;
     Font textItem;
+    int numSize;
     public Transform itemIcon;
 
     int colIndex;
@@ -28,9 +29,10 @@ public class ItemProperty : MonoBehaviour
 
     private void Awake()
     {
-        // The fonts set in the editor are kept so the cost label can switch between the number
-        // font and the text font for "Full".
+        // The fonts (and the number font's size) set in the editor are kept so the cost label can
+        // switch between the number font and the text font for "Full".
         numItem = costNum.font;
+        numSize = costNum.fontSize;
         textItem = factorValue.font;
     }
 
@@ -182,8 +184,9 @@ public class ItemProperty : MonoBehaviour
         if (currLv < maxLv)
         {
             // The label may have been switched to the text font for "Full" earlier, so the number
-            // font and its material are set again here.
+            // font, its size and its material are set again here.
             costNum.font = numItem;
+            costNum.fontSize = numSize;
             costNum.material = numItem.material;
             costNum.text = currValue.y.ToString();
             if (CatInfoMgr.Me.fishCoin < currValue.y)
