@@ -89,7 +89,7 @@ public class PageSignIn : Page
 		int a = CatInfoMgr.Me.signInCount;
 		CatInfoMgr.Me.signInCount++;
 		SaveSignInCount(CatInfoMgr.Me.signInCount);
-		flags[CatInfoMgr.Me.signInCount - 1].enabled = true;
+		flags[a].enabled = true;
 		signInBtn.interactable = false;
 		deactivate.enabled = true;
 
@@ -99,10 +99,11 @@ public class PageSignIn : Page
 
 	void SaveSignInCount(int num)
 	{
-		// After the seventh sign-in the stored count wraps to 0, while the in-memory count keeps 7
-		// until it is reloaded.
+		// After the seventh sign-in the count wraps to 0, in memory and stored, so the next day
+		// starts the cycle again even without a restart.
 		if (num >= 7)
 			num = 0;
+		CatInfoMgr.Me.signInCount = num;
 		PlayerPrefs.SetInt("signInCount", num);
 
 		// Stores the net time fetched by the last check, so a sign-in with no earlier successful

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -43,7 +44,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void SignIn_DayRules_PastMidnightOn_SeventhDayWrapsTheSavedCount()
+	public void SignIn_DayRules_PastMidnightOn_SeventhDayWrapsTheCount()
 	{
 		Play.Start();
 		SignedIn(DateTime.Today.AddMinutes(1), 3); // earlier today
@@ -59,8 +60,9 @@ public class ServicesTests
 		Assert.Equal(7, Screen().Split('\n').Count(l => l == "  Signed"));
 		Assert.Equal(0, PlayerPrefs.GetInt("signInCount"));
 
-		SignedIn(SignInTime().AddDays(-1), 0);
-		Play.Restart();
+		// The next day, the game still running.
+		typeof(PageSignIn).GetField("signInTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, SignInTime().AddDays(-1).ToBinary().ToString());
+		Play.Click("CloseMe", "OpenSignIn");
 		Assert.DoesNotContain("  Signed", Screen());
 		Play.Click("SingIn");
 		Assert.Equal(100 + 20, CatInfoMgr.Me.fishCoin); // day 1 again
