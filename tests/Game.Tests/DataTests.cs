@@ -3,11 +3,11 @@ using UnityEngine;
 using Xunit;
 using static Flow;
 
-/// <summary>Jobs 23-24 (upgrade tutorial, keeping data) and CatInfoMgr's rules.</summary>
+/// <summary>The upgrade tutorial, data kept across restarts, and CatInfoMgr's rules.</summary>
 public class DataTests
 {
 	[Fact]
-	public void Job23_UpgradeTutorialOnceAfterFirstGameOver()
+	public void UpgradeTutorialOnceAfterFirstGameOver()
 	{
 		Play.Start();
 		Play.Click("SingIn", "CloseMe"); // 20 fish
@@ -33,7 +33,7 @@ public class DataTests
 	}
 
 	[Fact]
-	public void Job24_ScoresFishItemsAnimalsUpgradesMissionsSignInSettingsSurviveRestart()
+	public void ScoresFishItemsAnimalsUpgradesMissionsSignInSettingsSurviveRestart()
 	{
 		Play.Start();
 		PlayerPrefs.SetInt("FirstGameOver", 1);

@@ -12,7 +12,7 @@ using Xunit;
 
 /// <summary>
 /// Plays the game the way the console player does: a fresh data folder, the scene from
-/// src/Scene, the player's own commands; a game server of its own when the job needs one.
+/// src/Scene, the player's own commands; a game server of its own when the test needs one.
 /// </summary>
 static class Play
 {

@@ -4,7 +4,7 @@ using Mono.Data.Sqlite;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules under jobs 1-12: DBMgr's reading, mission texts, the day's missions.</summary>
+/// <summary>Game rules: DBMgr's reading, mission texts, the day's missions.</summary>
 public class RuleTests
 {
 	static readonly string[] Lists = { "ScoreMissionList", "ActionMissionList", "ItemMissionList" };

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 2-12: the demo, the guide, a run and its end, the missions.</summary>
+/// <summary>The demo, the guide, a run and its end, the missions.</summary>
 public class RunTests
 {
 	static CatControl Cat { get { return CatControl.Instance; } }
@@ -31,7 +31,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job02_AttractDemoTurnsLeftRightAndCatches()
+	public void AttractDemoTurnsLeftRightAndCatches()
 	{
 		Play.Start();
 		float dis = RunPlane.Me.currentDis;
@@ -55,7 +55,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job03_FirstPlayOpensNewbieGuide()
+	public void FirstPlayOpensNewbieGuide()
 	{
 		Play.Start();
 		Play.Click("CloseMe", "StartGame");
@@ -76,7 +76,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job04_RunRollsLevelsByDistance()
+	public void RunRollsLevelsByDistance()
 	{
 		Run();
 		// A hit that the dodging misses costs a life, not the run.
@@ -137,7 +137,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job05_SwipesMoveOneLaneWithinFive()
+	public void SwipesMoveOneLaneWithinFive()
 	{
 		Run();
 		foreach (var (swipe, lane) in new[] { ("left", -1), ("left", -2), ("left", -2), ("right", -1), ("right", 0), ("right", 1), ("right", 2), ("right", 2) })
@@ -153,7 +153,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job06_CatchRidesAnAnimalOrAsksForCatches()
+	public void CatchRidesAnAnimalOrAsksForCatches()
 	{
 		Run();
 		Info.CatchNum = 0;
@@ -176,7 +176,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job07_PickupsAndHits()
+	public void PickupsAndHits()
 	{
 		Run(() => Info.OwnedAnimals = "0,1,2,3|3");
 		Assert.Equal(2, Info.collisionNum);
@@ -211,7 +211,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job08_ItemsSpendStockForTheirTime()
+	public void ItemsSpendStockForTheirTime()
 	{
 		Run(() => Items(1));
 		PropertyInfo p = Info.currProperty;
@@ -242,7 +242,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job09_SpecialStagesPast500Then1250()
+	public void SpecialStagesPast500Then1250()
 	{
 		Run();
 		// A hit that the dodging misses costs a life, not the run.
@@ -262,7 +262,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job10_GameOverRevivesForTenFish()
+	public void GameOverRevivesForTenFish()
 	{
 		Run(() => Info.fishCoin = 10);
 		Drive.Die();
@@ -287,7 +287,7 @@ public class RunTests
 	}
 
 	[Fact]
-	public void Job11_ResultCountsUpAndKeepsTheBest()
+	public void ResultCountsUpAndKeepsTheBest()
 	{
 		Run();
 		Drive.Until(() => false, 5);
@@ -320,7 +320,7 @@ public class RunTests
 		(GameItem.Magnet, 1), (GameItem.Fish, 80), (GameItem.Sprint, 1), (GameItem.Fish, 60), (GameItem.Fish, 60), (GameItem.Fly, 1) };
 
 	[Fact]
-	public void Job12_MetMissionsClaimedOnce()
+	public void MetMissionsClaimedOnce()
 	{
 		Run(() => Items(1));
 		Drive.Until(() => false, 2.5f);

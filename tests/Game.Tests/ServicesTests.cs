@@ -7,12 +7,12 @@ using UnityEngine;
 using Xunit;
 using static Flow;
 
-/// <summary>Jobs 17-22 (sign-in, rank, setup, gifts, bomb mode, exit), the sign-in's day rules
+/// <summary>Sign-in, rank, setup, gifts, bomb mode and exit, the sign-in's day rules
 /// and the board's parsing.</summary>
 public class ServicesTests
 {
 	[Fact]
-	public void Job17_SignInOncePerServerDayRewardFromTableOffOffline()
+	public void SignInOncePerServerDayRewardFromTableOffOffline()
 	{
 		Play.Start();
 		Assert.Equal("SignIn, Start, CatchNum", Play.Pages());
@@ -69,7 +69,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void Job18_RankSendsBestAndNameBoardBackBlockedWordRefusedOffline()
+	public void RankSendsBestAndNameBoardBackBlockedWordRefusedOffline()
 	{
 		Play.Start();
 		CatInfoMgr.Me.bestScore = 321;
@@ -126,7 +126,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void Job19_SetupMuteAndControlModeSavedThenThatModesTutorialSlides()
+	public void SetupMuteAndControlModeSavedThenThatModesTutorialSlides()
 	{
 		Play.Start();
 		Play.Click("CloseMe", "OpenSetup", "Mute");
@@ -162,7 +162,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void Job20_GiftsAskTheStandInAndGrantForItsAnswer()
+	public void GiftsAskTheStandInAndGrantForItsAnswer()
 	{
 		Play.Start();
 		Play.Click("CloseMe", "ShowGift1", "BuyGift");
@@ -190,7 +190,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void Job21_BombModePast5000StartsInBombStageOwnBestAndBoard()
+	public void BombModePast5000StartsInBombStageOwnBestAndBoard()
 	{
 		Play.Start();
 		PlayerPrefs.SetInt("FirstGameOver", 1);
@@ -218,7 +218,7 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void Job22_EscapeTogglesExitDialogOkQuitsWithTheDataSaved()
+	public void EscapeTogglesExitDialogOkQuitsWithTheDataSaved()
 	{
 		Play.Start();
 		Play.Click("SingIn", "CloseMe", "OpenAddCatch", "AddCatchByFish"); // 10 fish, 8 catches, not saved yet

@@ -5,7 +5,7 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void Job01_StartLoadsThenModeChoiceAndSignIn()
+	public void StartLoadsThenModeChoiceAndSignIn()
 	{
 		Play.Start(wait: 4);
 		Assert.Contains("\nloading 50%\n", Play.Show());

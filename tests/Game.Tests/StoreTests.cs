@@ -2,11 +2,11 @@ using UnityEngine;
 using Xunit;
 using static Flow;
 
-/// <summary>Jobs 13-16 (store, AddCatch) and the paid unlock.</summary>
+/// <summary>The store, AddCatch and the paid unlock.</summary>
 public class StoreTests
 {
 	[Fact]
-	public void Job13_CarouselOkMakesCompanionUnlockUnpaidStaysLocked()
+	public void CarouselOkMakesCompanionUnlockUnpaidStaysLocked()
 	{
 		Play.Start();
 		Play.Click("CloseMe", "OpenStore");
@@ -36,7 +36,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void Job14_UpgradeSpendsFishRaisesLevelSavesAndChangesProperties()
+	public void UpgradeSpendsFishRaisesLevelSavesAndChangesProperties()
 	{
 		Play.Start();
 		Play.Click("SingIn", "CloseMe", "OpenStore");
@@ -53,7 +53,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void Job15_ItemBuySpendsFishIntoStockFishBuyUnpaidGivesNone()
+	public void ItemBuySpendsFishIntoStockFishBuyUnpaidGivesNone()
 	{
 		Play.Start();
 		Play.Click("SingIn", "CloseMe", "OpenStore", "SwitchToItemTab");
@@ -72,7 +72,7 @@ public class StoreTests
 	}
 
 	[Fact]
-	public void Job16_AddCatchThreeForTenFishOffBelowTenAddFishOpensStore()
+	public void AddCatchThreeForTenFishOffBelowTenAddFishOpensStore()
 	{
 		Play.Start();
 		Play.Click("CloseMe", "OpenAddCatch");
