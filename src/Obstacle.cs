@@ -305,8 +305,8 @@ public class Obstacle : MonoBehaviour
 		if(Random.value < p)
 		{
 			// Range with ints excludes the upper bound, so this yields 0 or 1 only.
-			int len = Random.Range(0,2);
-			switch(len)
+			int side = Random.Range(0,2);
+			switch(side)
 			{
 			case 0:
 				// Lanes run from -halfRunwayNumber to +halfRunwayNumber; the move is skipped at
@@ -332,17 +332,17 @@ public class Obstacle : MonoBehaviour
 
         Vector3 c = myTrans.position + myTrans.up * col.center.y; //获取碰撞器的高度
         Vector3 d = myTrans.forward * col.size.z * 0.5f;
-        Ray left = new Ray(c + d, dircion * myTrans.right);
-        Ray right = new Ray(c - d, dircion * myTrans.right);
+        Ray front = new Ray(c + d, dircion * myTrans.right);
+        Ray back = new Ray(c - d, dircion * myTrans.right);
 
         // Rays from the front and back of the collider, one track width sideways, test only layer
         // 8 (mask 256); the lane change happens only when both are clear.
-        bool isLShit = Physics.Raycast(left, RunPlane.Me.trackWidth, 256);
-        bool isRShit = Physics.Raycast(right, RunPlane.Me.trackWidth, 256);
+        bool isFrontHit = Physics.Raycast(front, RunPlane.Me.trackWidth, 256);
+        bool isBackHit = Physics.Raycast(back, RunPlane.Me.trackWidth, 256);
 
-        if (!isLShit && !isRShit)
+        if (!isFrontHit && !isBackHit)
         {
-            StartCoroutine(Turn(1, isLeft, 1));
+            StartCoroutine(Turn(ConfigMgr.obstacleTurnTime, isLeft, 1));
         }
     }
 
@@ -464,7 +464,7 @@ public class Obstacle : MonoBehaviour
             Destroy(gameObject, 0.5f);
             AddForce(other.attachedRigidbody);
 
-            GameObject temp = (GameObject)Instantiate(ResourceMgr.Me.efx[1]);
+            GameObject temp = Instantiate(ResourceMgr.Me.efx[1]);
             temp.transform.SetParent(myTrans, false);
 
             SoundMgr.Me.PlayBombBlast();
