@@ -253,37 +253,37 @@ public class CatControl : MonoBehaviour {
 		// counts toward no mission.
 		switch(ob._name){
 		case "Dog":
-			MissionMgr.Me.catchCt[0]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalDog]++;
 			break; 
 		case "YangTuo":
-			MissionMgr.Me.catchCt[1]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalAlpaca]++;
 			break;
 		case "Monkey":
-			MissionMgr.Me.catchCt[2]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalMonkey]++;
 			break;
 		case"Pig":
-			MissionMgr.Me.catchCt[4]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalPig]++;
 			break;
 		case "Niu":
-			MissionMgr.Me.catchCt[6]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalBull]++;
 			break;
 		case "Tiger":
-			MissionMgr.Me.catchCt[7]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalTiger]++;
 			break;
 		case "Panda":
-			MissionMgr.Me.catchCt[5]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalPanda]++;
 			break;
 		case"HouSaiLei":
-			MissionMgr.Me.catchCt[3]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalMonkeyGranade]++;
 			break;
 		case "DiShu":
-			MissionMgr.Me.catchCt[10]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalMouse]++;
 			break;
 		case"Rabbit":
-			MissionMgr.Me.catchCt[9]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalRabbit]++;
 			break;
 		case "Hippo":
-			MissionMgr.Me.catchCt[8]++;
+			MissionMgr.Me.catchCt[MissionMgr.AnimalHippo]++;
 			break;
 		}
 

@@ -109,7 +109,7 @@ public class CatInfoMgr
 	public IEnumerator MagnetOn (float inTime)
 	{
 		FlagMagnite = true;
-		MissionMgr.Me.itemUseCt[1]++;
+		MissionMgr.Me.itemUseCt[MissionMgr.ItemAtract]++;
 		Vector2 time = new Vector2 (0, inTime);
 		while (time.x < time.y) {
 			time.x += Time.deltaTime;
@@ -183,7 +183,7 @@ public class CatInfoMgr
 		}
 		GameMgr.Me.cam.spdLine.Play ();
 		CatControl.Instance.animator.SetInteger ("state", 1);
-		MissionMgr.Me.itemUseCt[2]++;
+		MissionMgr.Me.itemUseCt[MissionMgr.ItemFly]++;
 		flagFly = true;
 		if(CatControl.Instance.animal!= null){
 			if(CatControl.Instance.animal.name.Contains("Dog")){
@@ -319,37 +319,37 @@ public class CatInfoMgr
 			if(collisionNum > -1){
 				switch(o._name){
 				case "Dog":
-					MissionMgr.Me.strikeCt[0]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalDog]++;
 					break;
 				case "YangTuo":
-					MissionMgr.Me.strikeCt[1]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalAlpaca]++;
 					break;
 				case "Monkey":
-					MissionMgr.Me.strikeCt[2]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalMonkey]++;
 					break;
 				case "Pig":
-					MissionMgr.Me.strikeCt[4]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalPig]++;
 					break;
 				case "Niu":
-					MissionMgr.Me.strikeCt[6]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalBull]++;
 					break;
 				case "Tiger":
-					MissionMgr.Me.strikeCt[7]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalTiger]++;
 					break;
 				case "Panda":
-					MissionMgr.Me.strikeCt[5]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalPanda]++;
 					break;
 				case "HouSaiLei":
-					MissionMgr.Me.strikeCt[3]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalMonkeyGranade]++;
 					break;
 				case "DiShu":
-					MissionMgr.Me.strikeCt[10]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalMouse]++;
 					break;
 				case "Rabbit":
-					MissionMgr.Me.strikeCt[9]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalRabbit]++;
 					break;
 				case "Hippo":
-					MissionMgr.Me.strikeCt[8]++;
+					MissionMgr.Me.strikeCt[MissionMgr.AnimalHippo]++;
 					break;
 				}
 			}
@@ -435,9 +435,9 @@ public class CatInfoMgr
 		// A null obstacle is the item-triggered boost, which lasts sprintTime hundredths of a
 		// second; a track pickup always lasts 2 seconds.
 		if(o != null){
-			RunPlane.Me.ChangeSpeed(speed, 8, 2f);
+			RunPlane.Me.ChangeSpeed(speed, ConfigMgr.spdUpValue, ConfigMgr.spdUpDuration);
 		}else{
-			RunPlane.Me.ChangeSpeed(speed, 8, currProperty.sprintTime * 0.01f);
+			RunPlane.Me.ChangeSpeed(speed, ConfigMgr.spdUpValue, currProperty.sprintTime * 0.01f);
 		}
 		GameMgr.Me.SpdUpView ();
 		GameMgr.Me.UfoLostSpd ();
@@ -485,7 +485,7 @@ public class CatInfoMgr
 				itemCtList [i] = int.Parse (strs [i]);
 			}
 		} else {
-			itemCtList = new int[4];
+			itemCtList = new int[ConfigMgr.itemCt];
 		}
 		signInCount = PlayerPrefs.GetInt ("signInCount");
 

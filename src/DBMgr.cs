@@ -113,8 +113,7 @@ public class DBMgr : MonoBehaviour
         {
             if (item.Position == Pos)
             {
-                int a = UnityEngine.Random.Range(0, list.Count + 1);
-                list.Insert(a, item.ID);
+                list.Insert(UnityEngine.Random.Range(0, list.Count + 1), item.ID);
             }
         }
         return list;
@@ -243,10 +242,10 @@ public class DBMgr : MonoBehaviour
                 SqliteDataReader _dr = _cmd.ExecuteReader();
                 while (_dr.Read())
                 {
-                    // a walks ObstacleInfo fields from index 14, one per even column from 2 on:
+                    // fieldIndex walks ObstacleInfo fields from index 14, one per even column from 2 on:
                     // columns 2, 4 and 6 go to fields 14, 15 and 16. When that column is 0, the
                     // field takes the row's level, and a later row overwrites an earlier one.
-                    int a = 13;
+                    int fieldIndex = 13;
                     PropertyInfo _info = new PropertyInfo();
                     for (int i = 0; i < _fieldInfos.Length; i++)
                     {
@@ -254,10 +253,10 @@ public class DBMgr : MonoBehaviour
                         _fieldInfos[i].SetValue(_info, value);
                         if (i > 0 && i % 2 == 0)
                         {
-                            a++;
+                            fieldIndex++;
                             if (value == 0)
                             {
-                                fieldInfos[a].SetValue(info, _info.level);
+                                fieldInfos[fieldIndex].SetValue(info, _info.level);
                             }
                         }
                     }
@@ -290,19 +289,19 @@ public class DBMgr : MonoBehaviour
 
         //race track data
 
-        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.guiderLevelInfos, "GuiderLevels", 3));
+        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.guiderLevelInfos, "GuiderLevels", ConfigMgr.guiderNum));
 
         // The count is the number of numbered tables, e.g. EasyLevels1 to EasyLevels25. Each table
         // becomes one list, in number order.
-        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.easyLevelInfos, "EasyLevels", 25));
-        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.normalLevelInfos, "NormalLevels", 20));
-        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.hardLevelInfos, "HardLevels", 10));
-        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.crazeLevelInfos, "CrazeLevels", 5));
-        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.ufoLevelInfos, "UfoLevels", 10));
+        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.easyLevelInfos, "EasyLevels", ConfigMgr.easyNum));
+        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.normalLevelInfos, "NormalLevels", ConfigMgr.normalNum));
+        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.hardLevelInfos, "HardLevels", ConfigMgr.hardNum));
+        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.crazeLevelInfos, "CrazeLevels", ConfigMgr.crazeNum));
+        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.ufoLevelInfos, "UfoLevels", ConfigMgr.ufoNum));
 
-        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.easyBombLevelInfos, "EasyBombLevels", 3));
-        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.normalBombLevelInfos, "NormalBombLevels", 4));
-        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.hardBombLevelInfos, "HardBombLevels", 3));
+        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.easyBombLevelInfos, "EasyBombLevels", ConfigMgr.easyBombNum));
+        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.normalBombLevelInfos, "NormalBombLevels", ConfigMgr.normalBombNum));
+        yield return StartCoroutine(LoadLevels(ResourceMgr.Me.hardBombLevelInfos, "HardBombLevels", ConfigMgr.hardBombNum));
 
         // Closed after loading; UpdateData opens its own connection for each write.
         CloseSqlConnection();
@@ -314,9 +313,9 @@ public class DBMgr : MonoBehaviour
     {
         for (int i = 0; i < tableNum; i++)
         {
-            List<LevelInfo> lel = new List<LevelInfo>();
-            yield return StartCoroutine(LoadLevelData(lel, tableName + (i + 1).ToString()));
-            levels.Add(lel);
+            List<LevelInfo> tableLevels = new List<LevelInfo>();
+            yield return StartCoroutine(LoadLevelData(tableLevels, tableName + (i + 1).ToString()));
+            levels.Add(tableLevels);
         }
     }
 

@@ -21,7 +21,7 @@ public class GameMgr : MonoBehaviour
 
     private bool flagPause;
 
-    private float crazeDis = 500;
+    private float crazeDis = ConfigMgr.startCrazeDis;
 
     private List<UfoControl> ufoList = new List<UfoControl>();
 
@@ -166,7 +166,7 @@ public class GameMgr : MonoBehaviour
         MissionMgr.Me.ResetCounter();
         // The next special stage starts at distance 500. Each entry multiplies the threshold by
         // 2.5: 500, 1250, 3125.
-        crazeDis = 500;
+        crazeDis = ConfigMgr.startCrazeDis;
 
         // Leaving an active stage also restarts obstacles and forest, so the plain branch does
         // that itself.
@@ -268,9 +268,9 @@ public class GameMgr : MonoBehaviour
         StartCoroutine(SceneTransition());
         if (isCraze)
         {
-            crazeDis *= 2.5f;
+            crazeDis *= ConfigMgr.crazeFactor;
             crazeTime = 0;
-            RunPlane.Me.ChangeSpeed(CatInfoMgr.Me.speed, 8, 10);
+            RunPlane.Me.ChangeSpeed(CatInfoMgr.Me.speed, ConfigMgr.spdUpValue, ConfigMgr.crazeDuration);
             Me.SpdUpView();
             SoundMgr.Me.PlaySpeedUp();
         }
@@ -310,7 +310,7 @@ public class GameMgr : MonoBehaviour
             u = Instantiate(ResourceMgr.Me.Ufo).GetComponent<UfoControl>();
             ufoList.Add(u);
             Debug.Log("$$$$$$$$$$$$$$$$$$$$$$$$$$$$$$  UfoCt:" + ufoList.Count);
-            crazeDis *= 2.5f;
+            crazeDis *= ConfigMgr.crazeFactor;
             crazeTime = 0;
         }
         ObstacleMgr.Me.RestartObstacle();
@@ -333,7 +333,7 @@ public class GameMgr : MonoBehaviour
         StartCoroutine(SceneTransition());
         if (isBomb)
         {
-            crazeDis *= 2.5f;
+            crazeDis *= ConfigMgr.crazeFactor;
             crazeTime = 0;
             ObstacleMgr.Me.bombStep = 0;
         }
@@ -371,8 +371,7 @@ public class GameMgr : MonoBehaviour
             // mid-jump.
             if (!CatInfoMgr.Me.isBombMode && RunPlane.Me.currentDis > crazeDis && !CatControl.Instance.isJump)
             {
-                int a = Random.Range(0,3);
-                switch (a)
+                switch (Random.Range(0,3))
                 {
                     case 0:
                         CrazeMode(true);
@@ -393,7 +392,7 @@ public class GameMgr : MonoBehaviour
             if (ObstacleMgr.Me.isCraze)
             {
                 crazeTime += Time.deltaTime;
-                if (crazeTime > 10f && !CatControl.Instance.isJump)
+                if (crazeTime > ConfigMgr.crazeDuration && !CatControl.Instance.isJump)
                 {
                     CrazeMode(false);
                 }
@@ -402,7 +401,7 @@ public class GameMgr : MonoBehaviour
             if (ObstacleMgr.Me.isUfo)
             {
                 crazeTime += Time.deltaTime;
-                if (crazeTime > 15f && !CatControl.Instance.isJump)
+                if (crazeTime > ConfigMgr.ufoDuration && !CatControl.Instance.isJump)
                 {
                     UfoMode(false);
                 }
@@ -411,7 +410,7 @@ public class GameMgr : MonoBehaviour
             if (!CatInfoMgr.Me.isBombMode && ObstacleMgr.Me.isBomb)
             {
                 crazeTime += Time.deltaTime;
-                if (crazeTime > 15f && !CatControl.Instance.isJump)
+                if (crazeTime > ConfigMgr.bombDuration && !CatControl.Instance.isJump)
                 {
                     BombMode(false);
                 }

@@ -46,7 +46,7 @@ public class ItemInGameIcon : MonoBehaviour
         switch (index)
         {
             case 0:
-                MissionMgr.Me.itemUseCt[0]++;
+                MissionMgr.Me.itemUseCt[MissionMgr.ItemInvincible]++;
                 GameMgr.Me.StartCoroutine(CatInfoMgr.Me.Invincible(p.invincibilityTime * 0.01f));
                 break;
             case 1:

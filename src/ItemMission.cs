@@ -124,7 +124,7 @@ public class ItemMission : MonoBehaviour
         MissionMgr.Me.GainReward(index);
         UpdateMissionInfo(MissionMgr.Me.nowMission[index], MissionMgr.Me.MissionFlag(index));
         // Progress is completed missions out of 6, so 3 completed gives a fill of 0.5.
-        PageMissions.Me.ProgressUp(MissionMgr.Me.CompletedCt * 1.0f / 6.0f);
+        PageMissions.Me.ProgressUp(MissionMgr.Me.CompletedCt * 1.0f / MissionMgr.maxMissionCt);
     }
 
     IEnumerator RotAni(MissionInfo nInfo)

@@ -50,9 +50,9 @@ public class MissionMgr
 	/// <summary>
 	/// Indexed by the Animal constants, 0 to 10.
 	/// </summary>
-	public int[] catchCt = new int[11];
-	public int[] itemUseCt = new int[4];
-	public int[] strikeCt = new int[11];
+	public int[] catchCt = new int[ConfigMgr.animalCt];
+	public int[] itemUseCt = new int[ConfigMgr.itemCt];
+	public int[] strikeCt = new int[ConfigMgr.animalCt];
 
 	public MissionMgr()
 	{
@@ -177,7 +177,7 @@ public class MissionMgr
 		completedCt += MissionLists[(int)MissionType.Action].Count;
 		completedCt += MissionLists[(int)MissionType.Item].Count;
 		// Example: 1 Score, 2 Action and 0 Item left gives 6 - 3 = 3 completed.
-		completedCt = 6 - completedCt;
+		completedCt = maxMissionCt - completedCt;
 	}
 	
 	public bool MissionFlag(int idx)
@@ -223,7 +223,7 @@ public class MissionMgr
 			this.catchCt[i] = 0;
 			this.strikeCt[i] = 0;
 		}
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < ConfigMgr.itemCt; i++)
 		{
 			this.itemUseCt[i] = 0;
 		}
@@ -298,7 +298,7 @@ public class MissionMgr
 		completedCt += MissionLists[(int)MissionType.Score].Count;
 		completedCt += MissionLists[(int)MissionType.Action].Count;
 		completedCt += MissionLists[(int)MissionType.Item].Count;
-		completedCt = 6 - completedCt;
+		completedCt = maxMissionCt - completedCt;
 	}
 
 	/// <summary>

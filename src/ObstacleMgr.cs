@@ -12,7 +12,7 @@ public class ObstacleMgr
 	public bool isBomb;
 	public int bombStep;
 	
-	private int[] courseNumList = {25,20,10};
+	private int[] courseNumList = {ConfigMgr.easyNum,ConfigMgr.normalNum,ConfigMgr.hardNum};
 	
 	private List<List<int>> rndQueue = new List<List<int>>();
 	private Dictionary<float,ObstacleRunning> subRunningDic = new Dictionary<float, ObstacleRunning>();
@@ -34,8 +34,8 @@ public class ObstacleMgr
 	
 	public void Init()
 	{
-		intervalAngle = 5f * RunPlane.Me.wFactor;
-		forestIntervalAngle = 0f * RunPlane.Me.wFactor;
+		intervalAngle = ConfigMgr.interval * RunPlane.Me.wFactor;
+		forestIntervalAngle = ConfigMgr.forestInterval * RunPlane.Me.wFactor;
 		forests = ResourceMgr.Me.forests;
 		this.myForests = this.forests;
 		crazeForests = ResourceMgr.Me.crazeForests;
@@ -128,7 +128,7 @@ public class ObstacleMgr
 		// A new group is built only while the last group ends less than 10 units of angle ahead.
 		// isRunning blocks a second build because GenerateObstacle spreads one group over several
 		// frames.
-		if(!lastObstacleRunning || lastObstacleRunning.obstacleLength < 10f) {
+		if(!lastObstacleRunning || lastObstacleRunning.obstacleLength < ConfigMgr.obstacleLength) {
 			if(isRunning)
 				return;
 			isRunning = true;
@@ -192,7 +192,7 @@ public class ObstacleMgr
 				course = -1;
 			} else {
 				float dis = RunPlane.Me.currentDis;
-				if(dis < 600f) {
+				if(dis < ConfigMgr.easyNormalDis) {
 					levelInfos = ResourceMgr.Me.easyLevelInfos;
 					if(levelInfos.Count == 0) {
 						isRunning = false;
@@ -201,7 +201,7 @@ public class ObstacleMgr
 					rndIndex = Random.Range(0,levelInfos.Count);
 					course = 0;
 				}
-				else if(dis < 1500f) {
+				else if(dis < ConfigMgr.normalHardDis) {
 					levelInfos = ResourceMgr.Me.normalLevelInfos;
 					if(levelInfos.Count == 0) {
 						isRunning = false;
@@ -262,7 +262,7 @@ public class ObstacleMgr
 				or.parentRunning = parent;
 				go.name = op.speed + "_Running";
 				// Example: an obstacle speed of 50 with a current speed of 2 gives 2.5.
-				or.speed = ((float)op.speed*0.01f + speedBonus);
+				or.speed = (op.speed*0.01f + speedBonus);
 		
 				subRunningDic.Add(op.speed,or);
 			
@@ -276,13 +276,13 @@ public class ObstacleMgr
 	{
 		for(int i = 0; i < levelInfos.Count; i++) {
 			Vector3 pos = levelInfos[i].localPos;
-			Transform trans = Object.Instantiate(ResourceMgr.Me.obstacles[levelInfos[i].index].transform) as Transform;
+			Transform trans = Object.Instantiate(ResourceMgr.Me.obstacles[levelInfos[i].index].transform);
 			trans.parent = parent.transform;
-			Vector3 _pos = new Vector3(0f + pos.x*RunPlane.Me.trackWidth,RunPlane.Me.radius+pos.y+0.05f,0f);
+			Vector3 _pos = new Vector3(ConfigMgr.xOffset + pos.x*RunPlane.Me.trackWidth,RunPlane.Me.radius+pos.y+ConfigMgr.yOffset,0f);
 			
 			// The z value is shifted by -40 and scaled by wFactor to get an angle on the track.
 			// The position is then rotated by that angle around the track centre.
-			float angle = (pos.z+(-40f)) * RunPlane.Me.wFactor;
+			float angle = (pos.z+ConfigMgr.zOffset) * RunPlane.Me.wFactor;
 			Quaternion q = Quaternion.Euler(angle,0f,0f);
 			_pos = q * _pos;
 			trans.localPosition = _pos;
@@ -323,13 +323,13 @@ public class ObstacleMgr
 			switch(level)
 			{
 			case 0:
-				ob.p = 0.3f;
+				ob.p = ConfigMgr.easyTurnProbability;
 				break;
 			case 1:
-				ob.p = 0.4f;
+				ob.p = ConfigMgr.normalTurnProbability;
 				break;
 			case 2:
-				ob.p = 0.5f;
+				ob.p = ConfigMgr.hardTurnProbability;
 				break;
 			default:
 				ob.p = level;
@@ -454,7 +454,7 @@ public class ObstacleMgr
 	private Dictionary<int,GameObject> idleForests = new Dictionary<int, GameObject>();
 	void CreateForset()
 	{
-		if(!lastForestRunning || lastForestRunning.obstacleLength < 20f) {
+		if(!lastForestRunning || lastForestRunning.obstacleLength < ConfigMgr.forsetLength) {
 			
 			if(isForsetRunning)
 				return;
@@ -511,7 +511,7 @@ public class ObstacleMgr
 		float libaX = 3f;
 		for(int i = 0; i < list.Count; i++) {
 			Vector3 pos = list[i].pos;
-			Transform trans = Object.Instantiate(list[i].trans) as Transform;
+			Transform trans = Object.Instantiate(list[i].trans);
 			trans.parent = parent.transform;
 			trans.localScale = list[i].scale;
 			
@@ -530,9 +530,9 @@ public class ObstacleMgr
 				myX = pos.x > 0f ? pos.x - Mathf.Abs(libaX) + 6f : pos.x + Mathf.Abs(libaX) - 6f;
 			}
 		
-			Vector3 _pos = new Vector3(0f + myX,RunPlane.Me.radius+pos.y,0f);
+			Vector3 _pos = new Vector3(ConfigMgr.forestX + myX,RunPlane.Me.radius+pos.y,0f);
 			
-			float angle = (pos.z+(-50f)) * RunPlane.Me.wFactor;
+			float angle = (pos.z+ConfigMgr.forestZ) * RunPlane.Me.wFactor;
 			Quaternion q = Quaternion.Euler(angle,0f,0f);
 			_pos = q * _pos;
 			trans.localPosition = _pos;

@@ -162,8 +162,7 @@ public class PageInGame : Page {
     public void InitItems() {
         // Always three item slots, so ItemCtList needs at least three entries.
         for (int i = 0; i < 3; i++) {
-            GameObject itemObj = Instantiate(ItemIconObj) as GameObject;
-            ItemInGameIcon iigi = itemObj.GetComponent<ItemInGameIcon>();
+            ItemInGameIcon iigi = Instantiate(ItemIconObj).GetComponent<ItemInGameIcon>();
             itemIconList.Add(iigi);
             iigi.InitMe(itemRoot, i, CatInfoMgr.Me.ItemCtList[i]);
         }

@@ -59,8 +59,8 @@ public class PageMissions : Page {
         }
 
         // Progress is counted against a fixed total of 6, e.g. 3 completed fills half the bar.
-        missionNums.text = MissionMgr.Me.CompletedCt.ToString() + " / " + 6;
-        progressBar.fillAmount = MissionMgr.Me.CompletedCt * 1f / 6f;
+        missionNums.text = MissionMgr.Me.CompletedCt.ToString() + " / " + MissionMgr.maxMissionCt;
+        progressBar.fillAmount = MissionMgr.Me.CompletedCt * 1f / MissionMgr.maxMissionCt;
 
         if (MissionMgr.Me.FlagCompleteAll) {
             rewardBtn.interactable = true;
@@ -106,9 +106,9 @@ public class PageMissions : Page {
 
     public void ProgressUp(float newFill) {
         flagProgressing = true;
-        missionNums.text = MissionMgr.Me.CompletedCt.ToString() + " / " + 6;
+        missionNums.text = MissionMgr.Me.CompletedCt.ToString() + " / " + MissionMgr.maxMissionCt;
 
-        if (MissionMgr.Me.CompletedCt == 6) {
+        if (MissionMgr.Me.CompletedCt == MissionMgr.maxMissionCt) {
             rewardBtn.interactable = true;
             rewardImg.sprite = RewardSp[1];
         }

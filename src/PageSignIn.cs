@@ -86,15 +86,15 @@ public class PageSignIn : Page
 	{
 		// The reward is taken from the entry at the count before the increment, so the first
 		// sign-in grants entry 0.
-		int a = CatInfoMgr.Me.signInCount;
+		int rewardIndex = CatInfoMgr.Me.signInCount;
 		CatInfoMgr.Me.signInCount++;
 		SaveSignInCount(CatInfoMgr.Me.signInCount);
-		flags[a].enabled = true;
+		flags[rewardIndex].enabled = true;
 		signInBtn.interactable = false;
 		deactivate.enabled = true;
 
 		List<SignInInfo> list = DBMgr.Me.signInInfo;
-		CatInfoMgr.Me.GetItem((GameItem)list[a].itemType, list[a].number);
+		CatInfoMgr.Me.GetItem((GameItem)list[rewardIndex].itemType, list[rewardIndex].number);
 	}
 
 	void SaveSignInCount(int num)

@@ -402,13 +402,13 @@ public class PageStore : Page
 			if (barObjList.Count == 0) {
 				// The four item bars are created once and then re-initialised on later visits, so
 				// there are exactly four prices and counts.
-				for (int i = 0; i < 4; i++) {
+				for (int i = 0; i < ConfigMgr.itemCt; i++) {
 					ItemShopItem barObj = Instantiate (ItemBarObj).GetComponent<ItemShopItem> ();
 					barObj.InitMe (ItemRoot.transform, i, CatInfoMgr.Me.ItemCtList [i], ItemPricing [i]);
 					barObjList.Add (barObj);
 				}
 			} else {
-				for (int i = 0; i < 4; i++) {
+				for (int i = 0; i < ConfigMgr.itemCt; i++) {
 					barObjList [i].InitMe (ItemRoot.transform, i, CatInfoMgr.Me.ItemCtList [i], ItemPricing [i]);
 				}
 			}
