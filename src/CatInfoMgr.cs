@@ -137,22 +137,22 @@ public class CatInfoMgr
 		invincibleTime = 0;
 		invincibleSumTime = inTime;
 		int ct = CatControl.Instance.skinnedRenderers.Length;
-		int wc = 0, nwc = 0;
+		int frame = 0, colorIndex = 0;
 		while (invincibleTime < invincibleSumTime) {
 			invincibleTime += Time.deltaTime;
-			wc ++;
-			// wc runs 0..13 and wc >> 2 gives indices 0..3 into colorCircle, e.g. wc 13 gives 3,
+			frame ++;
+			// frame runs 0..13 and frame >> 2 gives indices 0..3 into colorCircle, e.g. frame 13 gives 3,
 			// so each colour shows for four frames.
-			nwc = wc >> 2;
-			if (wc > 12) {
-				wc = 0;
+			colorIndex = frame >> 2;
+			if (frame > 12) {
+				frame = 0;
 			}
 			for (int i = 0; i < ct; i ++) {
-				CatControl.Instance.skinnedRenderers[i].material.color = colorCircle[nwc];
+				CatControl.Instance.skinnedRenderers[i].material.color = colorCircle[colorIndex];
 			}
-			// Scale pulses between 1.0 and 1.1: wc 0 gives 1 + 0.5 * 0.2 = 1.1, and wc 6 gives
+			// Scale pulses between 1.0 and 1.1: frame 0 gives 1 + 0.5 * 0.2 = 1.1, and frame 6 gives
 			// 1.0.
-			float s = 1 + Mathf.Abs(wc * 1.0f / 12 - 0.5f) * 0.2f;
+			float s = 1 + Mathf.Abs(frame * 1.0f / 12 - 0.5f) * 0.2f;
 			CatControl.Instance.transform.localScale = new Vector3(s, s, s);
 			yield return null;
 		}

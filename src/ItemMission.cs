@@ -56,7 +56,6 @@ public class ItemMission : MonoBehaviour
             {
                 conditionTxt.text = info.Desc;
             }
-            string reward = info.Reward;
             btn.interactable = canTouch;
             // A claimable row shows the check mark and the second background. A pending row shows
             // its number sprite, picked by row index, so idxSprite needs an entry for each row.
@@ -75,14 +74,14 @@ public class ItemMission : MonoBehaviour
             }
             // Only the first reward pair is used. X picks the item type and the icon, and Y is the
             // amount shown.
-            List<int2> posIdx = MissionInfo.dicHost.GetData(info.Reward);
-            itype = (GameItem)posIdx[0].X;
-            ct = posIdx[0].Y;
+            List<int2> rewardPairs = MissionInfo.dicHost.GetData(info.Reward);
+            itype = (GameItem)rewardPairs[0].X;
+            ct = rewardPairs[0].Y;
             // Exactly one of the first five bonus icons is shown. An item value of 5 or more
             // leaves them all hidden.
             for (int i = 0; i < 5; i++)
             {
-                if (posIdx[0].X == i)
+                if (rewardPairs[0].X == i)
                 {
                     bonusObjs[i].gameObject.SetActive(true);
                 }
@@ -91,7 +90,7 @@ public class ItemMission : MonoBehaviour
                     bonusObjs[i].gameObject.SetActive(false);
                 }
             }
-            bonusNum.text = "x " + posIdx[0].Y;
+            bonusNum.text = "x " + rewardPairs[0].Y;
         }
         else
         {

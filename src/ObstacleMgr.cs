@@ -272,7 +272,7 @@ public class ObstacleMgr
 		}
 	}
 
-	System.Collections.IEnumerator GenerateObstacle(ObstacleRunning parent, List<LevelInfo> levelInfos, int level)
+	System.Collections.IEnumerator GenerateObstacle(ObstacleRunning parent, List<LevelInfo> levelInfos, int course)
 	{
 		for(int i = 0; i < levelInfos.Count; i++) {
 			Vector3 pos = levelInfos[i].localPos;
@@ -320,7 +320,7 @@ public class ObstacleMgr
 			// Example: x = -0.5 gives runway -1.
 			ob.runwayIndex = Mathf.FloorToInt(pos.x);
 			ob._name = name;
-			switch(level)
+			switch(course)
 			{
 			case 0:
 				ob.p = ConfigMgr.easyTurnProbability;
@@ -332,7 +332,7 @@ public class ObstacleMgr
 				ob.p = ConfigMgr.hardTurnProbability;
 				break;
 			default:
-				ob.p = level;
+				ob.p = course;
 				break;
 			}
 			
@@ -497,10 +497,10 @@ public class ObstacleMgr
 	/// <summary>
 	/// 森林
 	/// </summary>
-	System.Collections.IEnumerator GenerateForset(ObstacleRunning parent, Transform forests)
+	System.Collections.IEnumerator GenerateForset(ObstacleRunning parent, Transform forest)
 	{
 		List<MyTrans> list = new List<MyTrans>();
-		AddChild(forests,list,forests);
+		AddChild(forest,list,forest);
 		yield return null;
 		
 		// Sorting by z makes the last item the farthest, and its z sets the segment length.

@@ -182,7 +182,7 @@ public class PageGiftNewbie : Page
         IapAndroidAd.showAd(AdType.AD_TYPE_SP,3000,GainItems);
     }
     
-    void GainItems(bool _is)
+    void GainItems(bool _success)
     {
         buyBtn.interactable = false;
         // The stored key records that the starter pack has been taken.

@@ -30,7 +30,7 @@ public class PageRank : Page {
         // Bomb mode shows and submits bombBestScore to its own board; normal mode uses bestScore.
         if (CatInfoMgr.Me.isBombMode) {
             score.text = CatInfoMgr.Me.bombBestScore.ToString();
-            SendData2();
+            SendBombData();
         } else {
             score.text = CatInfoMgr.Me.bestScore.ToString();
             SendData();
@@ -48,7 +48,7 @@ public class PageRank : Page {
         StartCoroutine(GetRanking(ConfigMgr.rankUrl, form));
     }
 
-    void SendData2() {
+    void SendBombData() {
         WWWForm form = new WWWForm();
         form.AddField("ID", SystemInfo.deviceUniqueIdentifier);
         form.AddField("Name", CatInfoMgr.Me.rankingName);
@@ -61,22 +61,22 @@ public class PageRank : Page {
     /// <summary>
     /// 筛选非法字符
     /// </summary>
-    public void ChangeName(string nn) {
+    public void ChangeName(string newName) {
         // A name found in StrRes.blockWords is rejected: the error fades out and the field reverts
         // to the stored name, with nothing saved or sent.
-        if (StrRes.blockWords.Contains(nn)) {
+        if (StrRes.blockWords.Contains(newName)) {
             StartCoroutine(ShowErrorTip());
             nameInput.text = CatInfoMgr.Me.rankingName;
 
             return;
         }
-        CatInfoMgr.Me.rankingName = nn;
+        CatInfoMgr.Me.rankingName = newName;
         // The name is stored under "RankName" and the score sent again so the board shows the new
         // name.
-        PlayerPrefs.SetString("RankName", nn);
+        PlayerPrefs.SetString("RankName", newName);
 
         if (CatInfoMgr.Me.isBombMode) {
-            SendData2();
+            SendBombData();
         } else {
             SendData();
         }

@@ -30,12 +30,12 @@ public class PageResult : Page {
 
 
         // Best score of the current mode: bombBestScore in bomb mode, otherwise bestScore.
-        int ss = CatInfoMgr.Me.isBombMode ? CatInfoMgr.Me.bombBestScore:CatInfoMgr.Me.bestScore;
+        int modeBestScore = CatInfoMgr.Me.isBombMode ? CatInfoMgr.Me.bombBestScore:CatInfoMgr.Me.bestScore;
 
 
-        bestScore.text = ss.ToString();
+        bestScore.text = modeBestScore.ToString();
         // The new icon shows only when the truncated run score is strictly above the stored best.
-        if ((int)CatInfoMgr.Me.score > ss) {
+        if ((int)CatInfoMgr.Me.score > modeBestScore) {
             StartCoroutine(NewIconAni());
         }
 

@@ -157,9 +157,7 @@ public class PageSignIn : Page
 
 	static IEnumerator GetNetTime()
 	{
-		string timeURL = ConfigMgr.timeUrl;
-		
-		WWW www = new WWW(timeURL);
+		WWW www = new WWW(ConfigMgr.timeUrl);
 		float t = 0;
 		// Gives up after about 5 seconds of frame time, counted by deltaTime.
 		while (!www.isDone) {

@@ -13,8 +13,8 @@ public class ItemProperty : MonoBehaviour
     public Image progressBar;
     public Button upgradeBtn;
     public Text costNum;
-    Font numItem;
-    Font textItem;
+    Font numFont;
+    Font textFont;
     int numSize;
     public Transform itemIcon;
 
@@ -31,9 +31,9 @@ public class ItemProperty : MonoBehaviour
     {
         // The fonts (and the number font's size) set in the editor are kept so the cost label can
         // switch between the number font and the text font for "Full".
-        numItem = costNum.font;
+        numFont = costNum.font;
         numSize = costNum.fontSize;
-        textItem = factorValue.font;
+        textFont = factorValue.font;
     }
 
     public void InitMe(ObstacleInfo info, int propertyIndex, bool isHave)
@@ -185,9 +185,9 @@ public class ItemProperty : MonoBehaviour
         {
             // The label may have been switched to the text font for "Full" earlier, so the number
             // font, its size and its material are set again here.
-            costNum.font = numItem;
+            costNum.font = numFont;
             costNum.fontSize = numSize;
-            costNum.material = numItem.material;
+            costNum.material = numFont.material;
             costNum.text = currValue.y.ToString();
             if (CatInfoMgr.Me.fishCoin < currValue.y)
             {
@@ -203,7 +203,7 @@ public class ItemProperty : MonoBehaviour
         else
         {
             upgradeBtn.interactable = false;
-            costNum.font = textItem;
+            costNum.font = textFont;
             costNum.material = null;
             costNum.fontSize = 40;
             costNum.color = Color.red;
@@ -272,7 +272,7 @@ public class ItemProperty : MonoBehaviour
         else
         {
             upgradeBtn.interactable = false;
-            costNum.font = textItem;
+            costNum.font = textFont;
             costNum.material = null;
             costNum.fontSize = 40;
             costNum.color = Color.red;
@@ -368,7 +368,7 @@ public class ItemRank :MonoBehaviour
             Crowns[i].SetActive(false);
         }
 
-        nameTxt.text = name.ToString();
+        nameTxt.text = name;
         scoreTxt.text = score.ToString();
         switch (index)
         {

@@ -90,9 +90,9 @@ public class UiMgr : MonoBehaviour {
 
     void SetObjActive(GameObject[] objs,bool flag)
     {
-        for (int active = 0; active < objs.Length; active++)
+        for (int i = 0; i < objs.Length; i++)
         {
-            objs[active].SetActive(flag);
+            objs[i].SetActive(flag);
         }
     }
 

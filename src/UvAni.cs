@@ -5,24 +5,24 @@ public class UvAni : MonoBehaviour {
 
     
     public MeshRenderer meshRenderer;
-    private float xOffset;
+    private float yOffset;
     
     // Use this for initialization
     void Awake () {
-        xOffset = 0;
-        StartCoroutine(xMove());
+        yOffset = 0;
+        StartCoroutine(yMove());
 	}
 
-    IEnumerator xMove()
+    IEnumerator yMove()
     {
         while (true)
         {
-            xOffset += Time.deltaTime;
-            if(xOffset > 1.0f)
+            yOffset += Time.deltaTime;
+            if(yOffset > 1.0f)
             {
-                xOffset--;
+                yOffset--;
             }
-            meshRenderer.material.mainTextureOffset = new Vector2(0,-xOffset);
+            meshRenderer.material.mainTextureOffset = new Vector2(0,-yOffset);
             yield return null;
         }
     }

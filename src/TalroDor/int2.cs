@@ -31,16 +31,16 @@ namespace TalroDor
             return value;
         }
 
-        public static int2 operator -(int2 value, int2 plus)
+        public static int2 operator -(int2 value, int2 minus)
         {
-            value.X -= plus.X;
-            value.Y -= plus.Y;
+            value.X -= minus.X;
+            value.Y -= minus.Y;
             return value;
         }
-        public static int2 operator -(int2 value, int plus)
+        public static int2 operator -(int2 value, int minus)
         {
-            value.X -= plus;
-            value.Y -= plus;
+            value.X -= minus;
+            value.Y -= minus;
             return value;
         }
 
