@@ -5,9 +5,9 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        static void W(string p, object m) => Console.Error.WriteLine(p + (m?.ToString() ?? "Null").Replace("\r", "").Replace("\n", " | "));
-        public static void Log(object message) => W("", message);
-        public static void LogError(object message) => W("Error: ", message);
-        public static void LogException(Exception exception) => W("Exception: ", exception);
+        static void Write(string prefix, object message) => Console.Error.WriteLine(prefix + (message?.ToString() ?? "Null").Replace("\r", "").Replace("\n", " | "));
+        public static void Log(object message) => Write("", message);
+        public static void LogError(object message) => Write("Error: ", message);
+        public static void LogException(Exception exception) => Write("Exception: ", exception);
     }
 }

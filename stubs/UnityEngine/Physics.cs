@@ -184,7 +184,7 @@ namespace UnityEngine
             if (self == null || other == null) return;
             bool trigger = self.isTrigger || other.isTrigger;
             string msg = trigger ? "OnTriggerEnter" : "OnCollisionEnter";
-            object arg = trigger ? (object)other : new Collision(other);
+            object arg = trigger ? other : new Collision(other);
             GameObject go = self.gameObject;
             Rigidbody r = self.attachedRigidbody;
             go.SendMessage(msg, arg, SendMessageOptions.DontRequireReceiver);
@@ -193,8 +193,7 @@ namespace UnityEngine
 
         public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
-            RaycastHit hit;
-            return Raycast(ray, out hit, maxDistance, layerMask);
+            return Raycast(ray, out _, maxDistance, layerMask);
         }
 
         // Nearest enabled box (triggers too) on a layer in the mask; a box holding the origin is not hit.

@@ -50,7 +50,7 @@ namespace UnityEngine
                 if (p.Length != 3) continue;
                 var v = Unesc(p[2]);
                 d[Unesc(p[1])] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                    : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                    : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : v;
             }
         }
 

@@ -18,7 +18,7 @@ static class Flow
 	public static bool? On(string button)
 	{
 		string line = Screen().Split('\n').FirstOrDefault(l => l.StartsWith("  [" + button + "]"));
-		return line == null ? (bool?)null : !line.EndsWith("(off)");
+		return line == null ? null : !line.EndsWith("(off)");
 	}
 
 	/// <summary>The texts of that name on the screen, in order.</summary>
