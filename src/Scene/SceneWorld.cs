@@ -61,7 +61,7 @@ public static partial class MainScene
 		go.GetComponent<Rigidbody>().useGravity = false;
 		GameObject model = Obj(id, go.transform, typeof(MeshRenderer), typeof(Animator));
 		int index = Array.IndexOf(obstacleIds, id);
-		if (index <= 10)
+		if (index < ConfigMgr.animalCt)
 		{
 			Box(go, false, new Vector3(0, 0.6f, 0), id == "Niu" ? new Vector3(2.6f, 1.6f, 2) : new Vector3(1.2f, 1.2f, 1.6f));
 			GameObject aim = Obj("ZhunXing", go.transform, typeof(SpriteRenderer));
