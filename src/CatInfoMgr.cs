@@ -141,8 +141,8 @@ public class CatInfoMgr
 		while (invincibleTime < invincibleSumTime) {
 			invincibleTime += Time.deltaTime;
 			frame ++;
-			// frame runs 0..13 and frame >> 2 gives indices 0..3 into colorCircle, e.g. frame 13 gives 3,
-			// so each colour shows for four frames.
+			// frame runs 0..13 and frame >> 2 gives indices 0..3 into colorCircle, e.g. frame 13
+			// gives 3, so each colour shows for four frames.
 			colorIndex = frame >> 2;
 			if (frame > 12) {
 				frame = 0;
@@ -150,8 +150,8 @@ public class CatInfoMgr
 			for (int i = 0; i < ct; i ++) {
 				CatControl.Instance.skinnedRenderers[i].material.color = colorCircle[colorIndex];
 			}
-			// Scale pulses between 1.0 and 1.1: frame 0 gives 1 + 0.5 * 0.2 = 1.1, and frame 6 gives
-			// 1.0.
+			// Scale pulses between 1.0 and 1.1: frame 0 gives 1 + 0.5 * 0.2 = 1.1, and frame 6
+			// gives 1.0.
 			float s = 1 + Mathf.Abs(frame * 1.0f / 12 - 0.5f) * 0.2f;
 			CatControl.Instance.transform.localScale = new Vector3(s, s, s);
 			yield return null;

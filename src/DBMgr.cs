@@ -242,8 +242,8 @@ public class DBMgr : MonoBehaviour
                 SqliteDataReader _dr = _cmd.ExecuteReader();
                 while (_dr.Read())
                 {
-                    // fieldIndex walks ObstacleInfo fields from index 14, one per even column from 2 on:
-                    // columns 2, 4 and 6 go to fields 14, 15 and 16. When that column is 0, the
+                    // fieldIndex walks ObstacleInfo fields from index 14, one per even column from 2
+                    // on: columns 2, 4 and 6 go to fields 14, 15 and 16. When that column is 0, the
                     // field takes the row's level, and a later row overwrites an earlier one.
                     int fieldIndex = 13;
                     PropertyInfo _info = new PropertyInfo();
